@@ -1,0 +1,1003 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
+using GalaSoft.MvvmLight.Ioc;
+using Selvovia.MeteoRadar.Mobile.Models;
+using Selvovia.MeteoRadar.Mobile.ViewModels;
+using Selvovia.MeteoRadar.Mobile.DataAccess.DbManager;
+using System.Globalization;
+using System.Collections.Generic;
+
+namespace Selvovia.MeteoRadar.Mobile.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class RadarPage : ContentPage
+    {
+        private Parameters _parameters = SimpleIoc.Default.GetInstance<Parameters>();
+
+        RadarViewModel _viewModel;
+        CancellationTokenSource tokenSource = new CancellationTokenSource();
+        private FactoryItems _radarSelezionato;
+        private string _regioneSceltaString = string.Empty;
+        private string _suffixImmaginiRadarScelto = string.Empty;
+        private string _prefixGifRadarScelto = string.Empty;
+
+        private int _slideInterval;
+        private int _numFileDisponibili;
+        private int _numeroImmaginiMassime = 5;
+        private int _numeroImmaginiMassimeImpostate = 5;
+        private int _contatoreIndiceFile;
+        private bool _animationStarted;
+        private UserSettings.TipoVisualizzazione _regioneSceltaEnum;
+
+        private bool _seHtmlFileCaricato;
+        private bool _seVisualizzaFulmini;
+        private bool _sceltaSoloImmagini = true;
+        private bool _seToolbarItemShareAbilitato = true;
+        private bool _seShareActivityPresented;
+        private bool _seRichiestoZoomInCaricamentoMappa;
+
+        CancellationToken cancellationToken;
+        bool _allaProssimaResetta = false;
+        bool _shareButtonIsJustClicked = false;
+
+        public RadarPage(object radarSelezionato)
+        {
+            InitializeComponent();
+
+            _viewModel = App.ViewModelLocator.GetViewModel<RadarViewModel>();
+
+            _radarSelezionato = (FactoryItems)radarSelezionato;
+            if (_radarSelezionato != null)
+                _viewModel.RadarSelezionato = _radarSelezionato;
+
+            Title = _viewModel.RadarSelezionato.Descrizione;
+
+            BindingContext = _viewModel;
+            _seHtmlFileCaricato = false;
+
+            _slideInterval = 1000; //** Radar Image Fixed Interval
+            if (_regioneSceltaEnum == UserSettings.TipoVisualizzazione.PrevisioniVeneto)
+            {
+                _slideInterval = 1000; //** Forecast Graph Image Fixed Interval
+            }
+
+            Device.StartTimer(TimeSpan.FromMilliseconds(_slideInterval), timer_tick);
+
+            MessagingCenter.Subscribe<string>(this, "ShareActivityIsPresented", (isShareActivityPresented) => {
+                if (isShareActivityPresented == "false")
+                {
+                    _seShareActivityPresented = false;
+                }
+            });
+        }
+
+        private bool timer_tick()
+        {
+            if (_animationStarted)
+            {
+                if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia.ToString() ||
+                    _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniItalia.ToString() ||
+                    _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveNordItalia.ToString() ||
+                    _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveCentroItalia.ToString())
+                {
+                    displayImagesPrevisioni();
+                }
+                else
+                {
+                    displayImages();
+                }
+            }
+            return true;
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            await bindData();
+            cancellationToken = tokenSource.Token;
+        }
+
+        protected override async void OnDisappearing()
+        {
+            base.OnDisappearing();
+            _animationStarted = false;
+        }
+
+        private async Task bindData()
+        {
+            _regioneSceltaString = _radarSelezionato.Regione;
+            _sceltaSoloImmagini = !switchImmaginiMappa.IsToggled;
+            _seVisualizzaFulmini = switchImmaginiFulmini.IsToggled;
+            _seToolbarItemShareAbilitato = true;
+
+            if (_regioneSceltaString == UserSettings.TipoVisualizzazione.Veneto128.ToString())
+            {
+                if (_seVisualizzaFulmini)
+                {
+                    _suffixImmaginiRadarScelto = "FULMINI_T128_";
+                    _prefixGifRadarScelto = "FULMINI_T128_GIF_";
+                }
+                else
+                {
+                    _suffixImmaginiRadarScelto = "T128_";
+                    _prefixGifRadarScelto = "T128_GIF_";
+                }
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Veneto128;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.Veneto256.ToString())
+            {
+                if (_seVisualizzaFulmini)
+                {
+                    _suffixImmaginiRadarScelto = "FULMINI_T256_";
+                    _prefixGifRadarScelto = "FULMINI_T256_GIF_";
+                }
+                else
+                {
+                    _suffixImmaginiRadarScelto = "T256_";
+                    _prefixGifRadarScelto = "T256_GIF_";
+                }
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Veneto256;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.Friuli128.ToString())
+            {
+                if (_seVisualizzaFulmini)
+                {
+                    _suffixImmaginiRadarScelto = "FULMINI_C128_";
+                    _prefixGifRadarScelto = "FULMINI_C128_GIF_";
+                }
+                else
+                {
+                    _suffixImmaginiRadarScelto = "C128_";
+                    _prefixGifRadarScelto = "C128_GIF_";
+                }
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Friuli128;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.Friuli250.ToString())
+            {
+                if (_seVisualizzaFulmini)
+                {
+                    _suffixImmaginiRadarScelto = "FULMINI_C256_";
+                    _prefixGifRadarScelto = "FULMINI_C256_GIF_";
+                }
+                else
+                {
+                    _suffixImmaginiRadarScelto = "C256_";
+                    _prefixGifRadarScelto = "C256_GIF_";
+                }
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Friuli250;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.Italia.ToString())
+            {
+                if (_seVisualizzaFulmini)
+                {
+                    _suffixImmaginiRadarScelto = "FULMINI_ITALIA_";
+                    _prefixGifRadarScelto = "FULMINI_ITALIA_GIF_";
+                }
+                else
+                {
+                    _suffixImmaginiRadarScelto = "ITALIA_";
+                    _prefixGifRadarScelto = "ITALIA_GIF_";
+                }
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Italia;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.NordOvestItalia.ToString())
+            {
+                if (_seVisualizzaFulmini)
+                {
+                    _suffixImmaginiRadarScelto = "FULMINI_NORDOVEST_";
+                    _prefixGifRadarScelto = "FULMINI_NORDOVEST_GIF_";
+                }
+                else
+                {
+                    _suffixImmaginiRadarScelto = "NORDOVEST_";
+                    _prefixGifRadarScelto = "NORDOVEST_GIF_";
+                }
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.NordOvestItalia;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.Trentino.ToString())
+            {
+                if (_seVisualizzaFulmini)
+                {
+                    _suffixImmaginiRadarScelto = "FULMINI_TRENTINO_";
+                    _prefixGifRadarScelto = "FULMINI_TRENTINO_GIF_";
+                }
+                else
+                {
+                    _suffixImmaginiRadarScelto = "TRENTINO_";
+                    _prefixGifRadarScelto = "TRENTINO_GIF_";
+                }
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Trentino;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.CentroItalia.ToString())
+            {
+                if (_seVisualizzaFulmini)
+                {
+                    _suffixImmaginiRadarScelto = "FULMINI_CENTRO_";
+                    _prefixGifRadarScelto = "FULMINI_CENTRO_GIF_";
+                }
+                else
+                {
+                    _suffixImmaginiRadarScelto = "CENTRO_";
+                    _prefixGifRadarScelto = "CENTRO_GIF_";
+                }
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.CentroItalia;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia3H.ToString())
+            {
+                _suffixImmaginiRadarScelto = "PREV_3H_";
+                _prefixGifRadarScelto = "PREV_3H_GIF_";
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.PrevisioniNordItalia3H;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniVeneto.ToString())
+            {
+                _suffixImmaginiRadarScelto = "PREV_GRAF_VENETO_";
+                _prefixGifRadarScelto = "PREV_GRAF_VENETO_GIF_";
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.PrevisioniVeneto;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia.ToString())
+            {
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.PrevisioniNordItalia;
+                _seToolbarItemShareAbilitato = false;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniItalia.ToString())
+            {
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.PrevisioniItalia;
+                _seToolbarItemShareAbilitato = false;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveNordItalia.ToString())
+            {
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.PrevisioniNeveNordItalia;
+                _seToolbarItemShareAbilitato = false;
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveCentroItalia.ToString())
+            {
+                _regioneSceltaEnum = UserSettings.TipoVisualizzazione.PrevisioniNeveCentroItalia;
+                _seToolbarItemShareAbilitato = false;
+            }
+
+            if (!_seToolbarItemShareAbilitato && ToolbarItems.Count() > 0)
+                ToolbarItems.Remove(tbiShare);
+
+            azzeraThumbnails();
+
+            if (_sceltaSoloImmagini) //Scelta Solo Immagini
+            {
+                if (!_seHtmlFileCaricato)
+                {
+                    Device.OnPlatform(Android: () =>
+                    {
+                        Android_InjectHtmlOrJsOnWebView_WithBaseUrl(wvMaps, "file:///android_asset/MapSimple.html");
+                        return;
+                    }, iOS: () =>
+                    {
+                        iOS_LoadHtmlOnWebView(wvMaps, _viewModel.CallGetBaseUrlForHtmlDocument(false));
+                        return;
+                    },
+                    WinPhone: () => {
+
+                        return;
+                    }
+                    );
+                    _seHtmlFileCaricato = !_seHtmlFileCaricato;
+                }
+                SetLogoIniziale();
+            }
+            else //Scelta Immagini Su Mappa
+            {
+                _seRichiestoZoomInCaricamentoMappa = true;
+                if (!_seHtmlFileCaricato)
+                {
+                    Device.OnPlatform(Android: () =>
+                    {
+                        Android_InjectHtmlOrJsOnWebView_WithBaseUrl(wvMaps, "file:///android_asset/MapOverlay.html");
+                        return;
+                    }, iOS: () =>
+                    {
+                        iOS_LoadHtmlOnWebView(wvMaps, _viewModel.CallGetBaseUrlForHtmlDocument(true));
+                        return;
+                    }, 
+                    WinPhone: () => {
+
+                        return;
+                    }
+
+                    );
+                    _seHtmlFileCaricato = !_seHtmlFileCaricato;
+                }
+            }
+
+            _animationStarted = await initShow();
+        }
+
+        public void SetLogoIniziale()
+        {
+            string imageSource = Device.OnPlatform<string>(
+                iOS: "Assets/selvovia_splash_2.png",
+                Android: "file:///android_asset/selvovia_splash_2.png",
+                WinPhone: ""
+            );
+
+            Device.OnPlatform(Android: () =>
+            {
+                Android_InjectHtmlOrJsOnWebView_WithBaseUrl(wvMaps, "javascript:setSimpleImage('" + imageSource + "')");
+                return;
+            }, iOS: () =>
+            {
+                iOS_ExecJsOnWebView(wvMaps, "javascript:document.getElementById('radarimage').src='" + imageSource + "'");
+                return;
+            },
+                    WinPhone: () => {
+
+                        return;
+                    }
+            );
+
+            wvMaps.BackgroundColor = Color.Transparent;
+        }
+
+        public void SetImageOnWebView(string fileName)
+        {
+            Device.OnPlatform(Android: () =>
+            {
+                Android_InjectHtmlOrJsOnWebView_WithBaseUrl(wvMaps, "javascript:setSimpleImage('" + fileName + "')");
+                return;
+            }, iOS: () =>
+            {
+                iOS_ExecJsOnWebView(wvMaps, "javascript:document.getElementById('radarimage').src='" + fileName + "'");
+                return;
+            },
+                    WinPhone: () => {
+
+                        return;
+                    }
+
+            );
+
+            HideProgressMessaggeCaricamento();
+        }
+
+        public void SetImageOnMapWebView(string fileName)
+        {
+            string neLat = ""; string neLong = "";
+            string swLat = ""; string swLong = "";
+            string zoomLevel = "";
+
+            switch (_regioneSceltaEnum)
+            {
+                case UserSettings.TipoVisualizzazione.Veneto128:
+                    neLat = "46.6638669705068"; neLong = "10.1037353515625";
+                    swLat = "43.9328628581057"; swLong = "13.2508178710938";
+                    zoomLevel = "7";
+                    break;
+                case UserSettings.TipoVisualizzazione.Veneto256:
+                    neLat = "47.934111764316846"; neLong = "8.43427488531149";
+                    swLat = "42.582764495267"; swLong = "14.8355957031778";
+                    zoomLevel = "6";
+                    break;
+                case UserSettings.TipoVisualizzazione.Friuli128:
+                    neLat = "47.024559907185"; neLong = "11.076025390625";
+                    swLat = "44.2583306447184"; swLong = "14.473046875";
+                    zoomLevel = "7";
+                    break;
+                case UserSettings.TipoVisualizzazione.Friuli250:
+                    neLat = "48.2130610746389"; neLong = "9.69724121093748";
+                    swLat = "43.0220687533803"; swLong = "15.8408447265625";
+                    zoomLevel = "6";
+                    break;
+                case UserSettings.TipoVisualizzazione.NordOvestItalia:
+                    neLat = "46.59974181917824"; neLong = "6.222814941406232";
+                    swLat = "43.65132936428173"; swLong = "10.075769042968762";
+                    zoomLevel = "7";
+                    break;
+                case UserSettings.TipoVisualizzazione.Italia:
+                    neLat = "47.62486887953294"; neLong = "5.0896130792025707";
+                    swLat = "35.698961112374391"; swLong = "20.065087890625012";
+                    zoomLevel = "5";
+                    break;
+                case UserSettings.TipoVisualizzazione.Trentino:
+                    neLat = "47.607375812456155"; neLong = "9.67526855468748";
+                    swLat = "45.278123515452144"; swLong = "12.693261718750012";
+                    zoomLevel = "7";
+                    break;
+                case UserSettings.TipoVisualizzazione.CentroItalia:
+                    neLat = "43.120341964552047"; neLong = "11.724218749999981";
+                    swLat = "40.9771503547007"; swLong = "14.648828125000012";
+                    zoomLevel = "7";
+                    break;
+                case UserSettings.TipoVisualizzazione.PrevisioniVeneto:
+                    neLat = "46.70720266909206"; neLong = "10.27402343749998";
+                    swLat = "44.72463717520521"; swLong = "13.352441406250012";
+                    zoomLevel = "7";
+                    break;
+                case UserSettings.TipoVisualizzazione.PrevisioniNordItalia3H:
+                    neLat = "47.614782350820462"; neLong = "7.1429199218749817";
+                    swLat = "42.079216327915731"; swLong = "16.37368286752";
+                    zoomLevel = "6";
+                    break;
+                case UserSettings.TipoVisualizzazione.PrevisioniItalia:
+                    neLat = "49.2779383188848"; neLong = "2.49570312499998";
+                    swLat = "34.1315290734371"; swLong = "22.130517578125";
+                    zoomLevel = "5";
+                    break;
+                case UserSettings.TipoVisualizzazione.PrevisioniNordItalia:
+                    neLat = "47.923082765864"; neLong = "5.9399225604175587";
+                    swLat = "42.6595649178811"; swLong = "14.440087890625";
+                    zoomLevel = "6";
+                    break;
+                case UserSettings.TipoVisualizzazione.PrevisioniNeveNordItalia:
+                    neLat = "47.90104579472311"; neLong = "5.939770304525305";
+                    swLat = "42.718112025925315"; swLong = "14.453820800781303";
+                    zoomLevel = "6";
+                    break;
+                case UserSettings.TipoVisualizzazione.PrevisioniNeveCentroItalia:
+                    neLat = "45.10775441004249"; neLong = "9.23032226562498";
+                    swLat = "40.54026017612812"; swLong = "15.714501953125012";
+                    zoomLevel = "7";
+                    break;
+            }
+
+            string flagSeZoom = _seRichiestoZoomInCaricamentoMappa.ToString().ToLower();
+
+            Device.OnPlatform(Android: () =>
+                    {
+                        Android_InjectHtmlOrJsOnWebView_WithBaseUrl(wvMaps, "javascript:refreshOverlayImage('" + fileName + "'," + neLat + " , " + neLong + " , " + swLat + " , " + swLong.ToString() + " , " + flagSeZoom + " , " + zoomLevel + ")");
+                        return;
+                    }, iOS: () =>
+                    {
+                        iOS_ExecJsOnWebView(wvMaps, "javascript:refreshOverlayImage('" + fileName + "'," + neLat + " , " + neLong + " , " + swLat + " , " + swLong.ToString() + " , " + flagSeZoom + " , " + zoomLevel + ")");
+                        return;
+                    }
+                    , WinPhone: () => { return; }
+                    );
+
+            HideProgressMessaggeCaricamento();
+            _seRichiestoZoomInCaricamentoMappa = false;
+        }
+
+
+        private async Task displayImages()
+        {
+            try
+            {
+                var hhmm = DateTime.Now.ToString("yyyyMMdd");
+
+                string counterString = _contatoreIndiceFile.ToString("0000");
+                string fileNameOrigine = _suffixImmaginiRadarScelto + counterString + ".jpg";
+                string fullFileNameOrigine = "http://radar-images.example/radarimages/" + hhmm + "/" + fileNameOrigine;
+                string baseDirectory = _viewModel.CallGetBaseDirectory();
+                string relativePathWithFileName = Path.Combine(hhmm, fileNameOrigine);
+
+                await _viewModel.CallCreateDirectoryIfNotExists(relativePathWithFileName);
+                if (!await _viewModel.CallFileExists(relativePathWithFileName))
+                {
+                    var client = new HttpClient();
+
+                    var bytes = await client.GetByteArrayAsync(new Uri(fullFileNameOrigine));
+
+                    await _viewModel.CallSaveNewFile(relativePathWithFileName, bytes);
+                }
+
+                string fileNameDaVisualizzare = Device.OnPlatform<string>(
+                    iOS: Path.Combine(baseDirectory, relativePathWithFileName),
+                    Android: "file:///" + Path.Combine(baseDirectory, relativePathWithFileName),
+                    WinPhone: ""
+                );
+
+                if (_sceltaSoloImmagini)
+                {
+                    SetImageOnWebView(fileNameDaVisualizzare);
+                }
+                else
+                {
+                    SetImageOnMapWebView(fileNameDaVisualizzare);
+                }
+
+                _contatoreIndiceFile++;
+
+                addImgThumbnail(fileNameOrigine, baseDirectory, relativePathWithFileName);
+
+                if (_contatoreIndiceFile >= _numFileDisponibili)
+                {
+                    if (_numFileDisponibili >= _numeroImmaginiMassime)
+                    {
+                        _contatoreIndiceFile = _numFileDisponibili - _numeroImmaginiMassime;
+                    }
+                    else
+                    {
+                        _contatoreIndiceFile = 0;
+                    }
+                }
+            }
+            catch(HttpRequestException ex)
+            {
+                await base.DisplayAlert("Errore", "Controlla disponibilità di rete! " + ex.Message, "OK");
+            }
+            catch (Exception ex)
+            {
+                await base.DisplayAlert("Errore", ex.Message, "OK");
+                HideProgressMessaggeCaricamento(); 
+            }
+        }
+
+        private async Task displayImagesPrevisioni()
+        {
+            try
+            {
+                //Prossimo frame della sequenza, da visualizzare
+                string hhmm = (_contatoreIndiceFile + 1).ToString("000000");
+
+                string imgPrevisioniUrl = string.Empty;
+
+                if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniItalia.ToString())
+                {
+                    imgPrevisioniUrl = string.Format("http://www.meteonetwork.it/models/malawi/wrf/output/cmcc/wrf_italia_prec3h.{0}.png", hhmm);
+                }
+                else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia.ToString())
+                {
+                    imgPrevisioniUrl = string.Format("http://www.meteonetwork.it/models/malawi/wrf/output/cmcc/wrf_nord_prec3h.{0}.png", hhmm);
+                }
+                else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveNordItalia.ToString())
+                {
+                    imgPrevisioniUrl = string.Format("http://www.meteonetwork.it/models/malawi/wrf/output/cmcc/wrf_nord_snow3h.{0}.png", hhmm);
+                }
+                else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveCentroItalia.ToString())
+                {
+                    imgPrevisioniUrl = string.Format("http://www.meteonetwork.it/models/malawi/wrf/output/cmcc/wrf_centro_snow3h.{0}.png", hhmm);
+                }
+
+                if (_sceltaSoloImmagini)
+                {
+                    SetImageOnWebView(imgPrevisioniUrl);
+                }
+                else
+                {
+                    SetImageOnMapWebView(imgPrevisioniUrl);
+                }
+
+                _contatoreIndiceFile++;
+
+                if (_contatoreIndiceFile >= 24)
+                {
+                    _contatoreIndiceFile = 0;
+                }
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Errore", "Controlla disponibilità di rete! " + ex.Message, "OK");
+            }
+        }
+       
+        private void visualizzaMinutiAdOra()
+        {
+            textViewLabelMinutiAdOra.Text = UserSettings.MinutiToShow(_numeroImmaginiMassimeImpostate, _regioneSceltaEnum);
+        }
+
+        private void Android_InjectHtmlOrJsOnWebView_WithBaseUrl(WebView webViewToSet, string baseUrl)
+        {
+            UrlWebViewSource _webSource = new UrlWebViewSource() { Url = baseUrl };
+            webViewToSet.Source = _webSource;
+        }
+
+        private void iOS_ExecJsOnWebView(WebView webViewToSet, string baseUrl)
+        {
+            webViewToSet.Eval(baseUrl);
+        }
+
+        private void iOS_LoadHtmlOnWebView(WebView webViewToSet, string htmlString)
+        {
+            HtmlWebViewSource _webSource;
+            _webSource = new HtmlWebViewSource();
+            _webSource.Html = htmlString;
+            webViewToSet.Source = _webSource;
+        }
+
+        async void switchImmaginiMappa_Toggled(object sender, ToggledEventArgs e)
+        {
+            if (_animationStarted) _animationStarted = !_animationStarted;
+
+            _seHtmlFileCaricato = false;
+            await bindData();
+        }
+
+        async void switchImmaginiFulmini_Toggled(object sender, ToggledEventArgs e)
+        {
+            if (_animationStarted) _animationStarted = !_animationStarted;
+
+            await bindData();
+        }
+
+        async void buttonPiuMinuti_Click(object sender, EventArgs e)
+        {
+            _numeroImmaginiMassimeImpostate += 1;
+            
+            visualizzaMinutiAdOra();
+
+            await initShow();
+        }
+
+        async void buttonMenoMinuti_Click(object sender, EventArgs e)
+        {
+            if (_numeroImmaginiMassimeImpostate >= 2)
+            {
+                _numeroImmaginiMassimeImpostate -= 1;
+                
+                visualizzaMinutiAdOra();
+
+                await initShow();
+            }
+        }
+
+        private async Task<bool> initShow()
+        {
+            ShowProgressMessaggeCaricamento();
+
+            azzeraThumbnails();
+
+            if (_regioneSceltaString == UserSettings.TipoVisualizzazione.Veneto128.ToString()
+                || _regioneSceltaString == UserSettings.TipoVisualizzazione.Veneto256.ToString()
+                || _regioneSceltaString == UserSettings.TipoVisualizzazione.Friuli128.ToString()
+                || _regioneSceltaString == UserSettings.TipoVisualizzazione.Friuli250.ToString()
+                || _regioneSceltaString == UserSettings.TipoVisualizzazione.Italia.ToString()
+                || _regioneSceltaString == UserSettings.TipoVisualizzazione.Trentino.ToString()
+                || _regioneSceltaString == UserSettings.TipoVisualizzazione.NordOvestItalia.ToString()
+                || _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia3H.ToString()
+                || _regioneSceltaString == UserSettings.TipoVisualizzazione.CentroItalia.ToString()
+                || _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniVeneto.ToString()
+                )
+            {
+                return await startShowDisplayImages();
+            }
+            else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia.ToString()
+                    || _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniSudItalia.ToString()
+                    || _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniItalia.ToString()
+                    || _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveNordItalia.ToString()
+                    || _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveCentroItalia.ToString()
+                )
+            {
+                return startShowDisplayImagesPrevisioni();
+            }
+
+            return false;
+        }
+
+        private async Task<bool> startShowDisplayImages()
+        {
+            bool started = false;
+
+            _numFileDisponibili = await getNumFileImmagini();
+            _numeroImmaginiMassime = _numeroImmaginiMassimeImpostate;
+
+            if (_numFileDisponibili != 0)
+            {
+                if (_numFileDisponibili >= _numeroImmaginiMassime)
+                {
+                    _contatoreIndiceFile = _numFileDisponibili - _numeroImmaginiMassime;
+                }
+                else
+                {
+                    _contatoreIndiceFile = 0;
+                }
+
+                started = true; //fa partire la visualizzazione delle immagini su Home
+            }
+
+            return started;
+        }
+
+        private bool startShowDisplayImagesPrevisioni()
+        {
+            _numFileDisponibili = 24;
+            _contatoreIndiceFile = 0;
+
+            return true;
+        }
+
+        private async Task<int> getNumFileImmagini()
+        {
+            var hhmm = DateTime.Now.ToString("yyyyMMdd");
+
+            var txtfileHhmmPath = _suffixImmaginiRadarScelto;
+
+            if (_seVisualizzaFulmini)
+            {
+                txtfileHhmmPath = _suffixImmaginiRadarScelto.Substring("FULMINI_".Length); //Taglio il Prefix di Ricerca Fulmini come ad esempio 'FULMINI_'
+            }
+
+            var txtfileUrl = "http://radar-images.example/radarimages/" + hhmm + "/" + txtfileHhmmPath + ".txt";
+
+            var relativePathWithFileName = Path.Combine(hhmm, txtfileHhmmPath + ".txt");
+
+            int counter = 0;
+
+            try
+            {
+                var bytes = await new HttpClient().GetByteArrayAsync(new Uri(txtfileUrl));
+
+                counter = await getCounterFromByteArray(bytes);
+
+                await _viewModel.CallCreateDirectoryIfNotExists(relativePathWithFileName);
+
+                await _viewModel.CallSaveNewFile(relativePathWithFileName, bytes);
+            }
+            catch (HttpRequestException ex)
+            {
+                await DisplayAlert("Errore", "Controlla disponibilità di rete! " + ex.Message, "OK");
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Errore", ex.Message, "OK");
+                HideProgressMessaggeCaricamento();
+
+                try
+                {
+                    if (await _viewModel.CallFileExists(relativePathWithFileName))
+                    {
+                        var bytes2 = await _viewModel.CallGetByteArrayFromFile(relativePathWithFileName);
+                        counter = await getCounterFromByteArray(bytes2);
+                    }
+                }
+                catch (Exception ex2)
+                {
+                    await DisplayAlert("Errore", ex2.Message, "OK");
+                }
+            }
+
+            return counter;
+        }
+
+        public void HideProgressMessaggeCaricamento()
+        {
+            _viewModel.IsLoading = false;
+        }
+
+        public void ShowProgressMessaggeCaricamento()
+        {
+            _viewModel.IsLoading = true;
+        }
+
+        private async Task addImgThumbnail(string fileNameOrigine, string baseDirectory, string relativePathWithFileName)
+        {
+            if (_allaProssimaResetta)
+            {
+                azzeraThumbnails();
+            }
+
+            if (_contatoreIndiceFile >= _numFileDisponibili)
+            {
+                _allaProssimaResetta = true;
+            }
+            else
+            {
+                _allaProssimaResetta = false;
+            }
+
+            foreach (Image img in stackThumbnails.Children)
+            {
+                ((Image)img).Opacity = 0.5;
+            }
+
+            var thumbnail = new Image
+            {
+                ClassId = fileNameOrigine,
+                Source = Path.Combine(baseDirectory, relativePathWithFileName),
+                HeightRequest = 35,
+                WidthRequest = 35,
+                IsOpaque = true,
+                Opacity = 1,
+            };
+
+            // Attach tap gesture recognizer to an image:
+            var tapGestureRecognizer = new TapGestureRecognizer();
+            tapGestureRecognizer.Tapped += imgThumbnails_Tapped;
+            thumbnail.GestureRecognizers.Add(tapGestureRecognizer);
+            stackThumbnails.Children.Add(thumbnail);
+
+            await scrollThumbnails.ScrollToAsync(stackThumbnails, ScrollToPosition.End, true);
+        }
+
+        private async void imgThumbnails_Tapped(object sender, EventArgs e)
+        {
+            var thumbnailClicked = (Image)sender;
+
+            if (_animationStarted)
+            {
+                _animationStarted = false;
+            }
+            else if (thumbnailClicked.Opacity == 1)
+            {
+                _animationStarted = await initShow();
+                return;
+            }
+
+            thumbnailClicked.Opacity = 1;
+
+            //de-selct gli altri thumbnails
+            foreach (Image img in stackThumbnails.Children)
+            {
+                if (thumbnailClicked.ClassId != img.ClassId) //Seleziono solo l'immagine Thumbnail cliccata, e lascio più 'opaca' le altre Thumbnails
+                {
+                    ((Image)stackThumbnails.Children[stackThumbnails.Children.IndexOf(img)]).Opacity = 0.5;
+                }
+            }
+
+            if (_sceltaSoloImmagini) //Scelta Solo Immagini
+            {
+                Device.OnPlatform(Android: () =>
+                {
+                    SetImageOnWebView("file:///" + ((FileImageSource)(thumbnailClicked.Source)).File);
+                    return;
+                }, iOS: () =>
+                {
+                    SetImageOnWebView(((FileImageSource)(thumbnailClicked.Source)).File);
+                    return;
+                }
+                , WinPhone: () => { return; }
+                );
+            }
+            else //Scelta Immagini Su Mappa
+            {
+                Device.OnPlatform(Android: () =>
+                {
+                    SetImageOnMapWebView("file:///" + ((FileImageSource)(thumbnailClicked.Source)).File);
+                    return;
+                }, iOS: () =>
+                {
+                    SetImageOnMapWebView(((FileImageSource)(thumbnailClicked.Source)).File);
+                    return;
+                }
+                , WinPhone: () => { return; }
+                );
+            }
+        }
+
+        private async void tbiShare_Clicked(object sender, EventArgs e)
+        {
+            if (_shareButtonIsJustClicked)
+            {
+                return;
+            }
+
+            if (await controllaPermessoAccessoStorage() != PermissionStatus.Granted)
+                return;
+
+            try
+            {
+                _seShareActivityPresented = true;
+
+                _shareButtonIsJustClicked = true;
+
+                _viewModel.IsDownloading = true;
+                _viewModel.LoadingMessage = "Caricamento...Attendere prego";
+
+                var hhmm = DateTime.Now.ToString("yyyyMMdd");
+                string countString = (_numFileDisponibili - 1).ToString("0000");
+                string fileNameGif = _prefixGifRadarScelto + countString + ".gif";
+                string gifDownloadUrl = "http://radar-images.example/radarimages/" + hhmm + "/" + fileNameGif;
+
+                var client = new HttpClient();
+
+                byte[] gifBytes = await client.GetByteArrayAsync(gifDownloadUrl);
+
+                MessagingCenter.Send<GifInfo>(new GifInfo() { GifBytes = gifBytes, ProgressiveCounter = countString }, "ShareGif");
+            }
+            catch (HttpRequestException ex)
+            {
+                await DisplayAlert("Errore", "Controlla disponibilità di rete! " + ex.Message, "OK");
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Errore", ex.Message, "OK");
+            }
+            finally
+            {
+                _viewModel.IsDownloading = false;
+                _shareButtonIsJustClicked = false;
+            }
+        }
+
+        private async Task<PermissionStatus> controllaPermessoAccessoStorage()
+        {
+            try
+            {
+                var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
+
+                if (status != PermissionStatus.Granted)
+                {
+                    if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
+                    {
+                        await DisplayAlert("Archivio", "È necessario avere il permesso per accedere all'archivio interno.", "OK");
+                    }
+
+                    var results = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Storage });
+                    status = results[Permission.Storage];
+                }
+
+                if (status != PermissionStatus.Granted)
+                {
+                    await DisplayAlert("Archivio", "Impossibile eseguire l'operazione senza il permesso.", "OK");
+                }
+
+                return status;
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("App Error", "Error: " + ex.Message, "OK");
+                return PermissionStatus.Unknown;
+            }
+        }
+
+        private async void tbiLocateMe_Clicked(object sender, EventArgs e)
+        {
+
+            if(_sceltaSoloImmagini)
+            { 
+                await DisplayAlert("Info", "Avviare la mappa per usare la localizzazione.", "OK");
+                return;
+            }
+
+            string latitude = "";
+            string longitude = "";
+
+            PosizioneGpsAcquisita posizioneGpsAcquisita = await _viewModel.OttieniPosizioneGps(cancellationToken);
+
+            if (!posizioneGpsAcquisita.PosizioneGpsNonAcquisita)
+            {
+                latitude = posizioneGpsAcquisita.Latitude.ToString(CultureInfo.InvariantCulture);
+                longitude = posizioneGpsAcquisita.Longitude.ToString(CultureInfo.InvariantCulture);
+
+                Device.OnPlatform(Android: () =>
+                {
+                    Android_InjectHtmlOrJsOnWebView_WithBaseUrl(wvMaps, "javascript:setPushpin('" + latitude + "', '" + longitude + "', 'file:///android_asset/poi_custom.png')");
+                    return;
+                }, iOS: () =>
+                {
+                    iOS_ExecJsOnWebView(wvMaps, "javascript:setPushpin('" + latitude + "', '" + longitude + "', 'Assets/poi_custom.png')");
+                    return;
+                }, WinPhone: () => { return; }
+                );
+            }
+            else
+            {
+                switch (posizioneGpsAcquisita.PosizioneGpsNonAcquisitaMotivo)
+                {
+                    case MotivoPosizioneGpsNonAcquisitaEnum.OperazioneInterrottaDallUtente:
+                        break;
+                    case MotivoPosizioneGpsNonAcquisitaEnum.GpsNonDisponibile:
+                        await DisplayAlert("Geolocation error", "Segnale GPS non disponibile. Riprova più tardi.", "OK");
+                        break;
+                    case MotivoPosizioneGpsNonAcquisitaEnum.GpsNonAbilitato:
+                        await DisplayAlert("Geolocation error", "Il GPS è disabilitato. Provare a riabilitarlo e in seguito riprovare.", "OK");
+                        break;
+                    case MotivoPosizioneGpsNonAcquisitaEnum.FixNonRaggiuntoPrimaDelTimeout:
+                        await DisplayAlert("Geolocation error", "Richiesta di posizione fallita. Riprova più tardi.", "OK");
+                        break;
+                    case MotivoPosizioneGpsNonAcquisitaEnum.Unknown:
+                        await DisplayAlert("Geolocation error", "Errore sconosciuto. Riprova più tardi.", "OK");
+                        break;
+                    default:
+                        await DisplayAlert("Geolocation error", "Errore localizzazione. Riprova più tardi.", "OK");
+                        break;
+                }
+            }
+        }
+
+        //Ridisegna da zero le Thumbnails sotto all'immagine satellitare/fulmini
+        private void azzeraThumbnails()
+        {
+            stackThumbnails.Children.Clear();
+        }
+
+        private async Task<int> getCounterFromByteArray(byte[] data)
+        {
+            return await _viewModel.CallGetCounterFromByteArray(data);
+        }
+    }
+}

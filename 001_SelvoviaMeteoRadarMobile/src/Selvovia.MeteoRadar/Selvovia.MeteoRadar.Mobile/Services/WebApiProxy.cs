@@ -1,0 +1,9 @@
+namespace Selvovia.MeteoRadar.Mobile.Services
+{
+    public class WebApiProxy
+    {
+        public WebApiProxy()
+        {
+        }
+    }
+}

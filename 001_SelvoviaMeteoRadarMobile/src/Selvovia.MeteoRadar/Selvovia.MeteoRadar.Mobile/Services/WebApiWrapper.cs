@@ -1,0 +1,11 @@
+using GalaSoft.MvvmLight.Ioc;
+
+namespace Selvovia.MeteoRadar.Mobile.Services
+{
+    public class WebApiWrapper
+    {
+        public WebApiWrapper()
+        {
+        }
+    }
+}

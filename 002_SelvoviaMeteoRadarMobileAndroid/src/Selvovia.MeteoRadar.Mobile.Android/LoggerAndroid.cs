@@ -1,0 +1,49 @@
+using Selvovia.MeteoRadar.Mobile.Services;
+using NLog;
+namespace Selvovia.MeteoRadar.Mobile.Droid
+{
+    public class NLogLoggerAndroid : ILogger
+    {
+        Logger _logger;
+
+        public NLogLoggerAndroid (Logger logger)
+		{
+            _logger = logger;
+		}
+
+		#region ILogger implementation
+
+		public void Debug (string text, params object [] args)
+		{
+            _logger.Debug(text);
+		}
+
+		public void Error (string text, params object [] args)
+		{
+            _logger.Error(text);
+        }
+
+		public void Fatal (string text, params object [] args)
+		{
+            _logger.Fatal(text);
+        }
+
+		public void Info (string text, params object [] args)
+		{
+            _logger.Info(text);
+		}
+
+		public void Trace (string text, params object [] args)
+		{
+            _logger.Trace(text);
+
+        }
+
+		public void Warn (string text, params object [] args)
+		{
+            _logger.Warn(text);
+
+        }
+		#endregion
+	}
+}
