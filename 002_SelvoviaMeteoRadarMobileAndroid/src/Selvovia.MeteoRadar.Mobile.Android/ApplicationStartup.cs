@@ -2,7 +2,7 @@ using Android.Content;
 using GalaSoft.MvvmLight.Ioc;
 using Selvovia.MeteoRadar.Mobile.DataAccess;
 using Selvovia.MeteoRadar.Mobile.Services;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Xamarin.Forms;
 namespace Selvovia.MeteoRadar.Mobile.Droid
 {

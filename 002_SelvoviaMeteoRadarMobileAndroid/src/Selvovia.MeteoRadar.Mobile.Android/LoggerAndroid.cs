@@ -1,5 +1,6 @@
 using Selvovia.MeteoRadar.Mobile.Services;
 using NLog;
+using ILogger = Selvovia.MeteoRadar.Mobile.Services.ILogger;
 namespace Selvovia.MeteoRadar.Mobile.Droid
 {
     public class NLogLoggerAndroid : ILogger

@@ -1,4 +1,5 @@
 using NLog;
+using ILogger = Selvovia.MeteoRadar.Mobile.Services.ILogger;
 using NLog.Targets;
 using System;
 using System.IO;

@@ -1,6 +1,5 @@
-using GalaSoft.MvvmLight.Messaging;
-using Selvovia.MeteoRadar.Mobile.Models.FactoryItems;
-using Selvovia.MeteoRadar.Mobile.Models.RadarFactory;
+using static Selvovia.MeteoRadar.Mobile.Models.FactoryItems;
+using static Selvovia.MeteoRadar.Mobile.Models.RadarFactory;
 using Selvovia.MeteoRadar.Mobile.Services;
 using System;
 using System.Collections.Generic;

@@ -120,16 +120,16 @@ namespace Selvovia.MeteoRadar.Mobile.ViewModels
                 switch (menuItem.Type)
                 {
                     case MenuListItem.MenuItemTypeEnum.RadarSelectNordEst:
-                        menuItem.TextToNotify = result.Where(x => x.ItemType == FactoryItems.ItemTypeEnum.Immagine && x.RadarZone == RadarFactory.RadarZoneEnum.ItaliaNordEst).Count().ToString();
+                        menuItem.TextToNotify = result.Where(x => x.ItemType == FactoryItems.ItemTypeEnum.Radar && x.RadarZone == RadarFactory.RadarZoneEnum.ItaliaNordEst).Count().ToString();
                         break;
                     case MenuListItem.MenuItemTypeEnum.RadarSelectNordOvest:
-                        menuItem.TextToNotify = result.Where(x => x.ItemType == FactoryItems.ItemTypeEnum.Immagine && x.RadarZone == RadarFactory.RadarZoneEnum.ItaliaNordOvest).Count().ToString();
+                        menuItem.TextToNotify = result.Where(x => x.ItemType == FactoryItems.ItemTypeEnum.Radar && x.RadarZone == RadarFactory.RadarZoneEnum.ItaliaNordOvest).Count().ToString();
                         break;
                     case MenuListItem.MenuItemTypeEnum.RadarSelectCentro:
-                        menuItem.TextToNotify = result.Where(x => x.ItemType == FactoryItems.ItemTypeEnum.Immagine && x.RadarZone == RadarFactory.RadarZoneEnum.ItaliaCentro).Count().ToString();
+                        menuItem.TextToNotify = result.Where(x => x.ItemType == FactoryItems.ItemTypeEnum.Radar && x.RadarZone == RadarFactory.RadarZoneEnum.ItaliaCentro).Count().ToString();
                         break;
                     case MenuListItem.MenuItemTypeEnum.RadarSelectItalia:
-                        menuItem.TextToNotify = result.Where(x => x.ItemType == FactoryItems.ItemTypeEnum.Immagine && x.RadarZone == RadarFactory.RadarZoneEnum.Italia).Count().ToString();
+                        menuItem.TextToNotify = result.Where(x => x.ItemType == FactoryItems.ItemTypeEnum.Radar && x.RadarZone == RadarFactory.RadarZoneEnum.Italia).Count().ToString();
                         break;
                     case MenuListItem.MenuItemTypeEnum.Previsioni:
                         menuItem.TextToNotify = result.Where(x => x.ItemType == FactoryItems.ItemTypeEnum.Previsioni).Count().ToString();

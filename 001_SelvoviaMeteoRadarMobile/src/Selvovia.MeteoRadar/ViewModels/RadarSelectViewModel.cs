@@ -93,7 +93,7 @@ namespace Selvovia.MeteoRadar.Mobile.ViewModels
             {
                 string titlePage = "";
 
-                if (this.ItemType == FactoryItems.ItemTypeEnum.Immagine)
+                if (this.ItemType == FactoryItems.ItemTypeEnum.Radar)
                 {
                     switch (this.RadarZone)
                     {
@@ -128,7 +128,7 @@ namespace Selvovia.MeteoRadar.Mobile.ViewModels
 
             IEnumerable<FactoryItems> result = new List<FactoryItems>();
 
-            if (this.ItemType == FactoryItems.ItemTypeEnum.Immagine)
+            if (this.ItemType == FactoryItems.ItemTypeEnum.Radar)
             {
                 result = await this._radarRepository.FindAsync(x => x.ItemType == this.ItemType && x.RadarZone == this.RadarZone, null);
             }

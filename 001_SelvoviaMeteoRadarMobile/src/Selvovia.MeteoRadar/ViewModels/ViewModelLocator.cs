@@ -1,7 +1,7 @@
 namespace Selvovia.MeteoRadar.Mobile.ViewModels
 {
     using GalaSoft.MvvmLight.Ioc;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using System;
     using Services;
     using DataAccess;

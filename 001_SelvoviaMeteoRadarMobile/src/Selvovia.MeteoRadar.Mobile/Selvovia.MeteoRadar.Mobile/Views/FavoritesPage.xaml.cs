@@ -1,6 +1,5 @@
 using Selvovia.MeteoRadar.Mobile.Models;
 using Selvovia.MeteoRadar.Mobile.Services;
-using Selvovia.MeteoRadar.Mobile.Validations;
 using Selvovia.MeteoRadar.Mobile.ViewModels;
 using System;
 

@@ -11,7 +11,7 @@ using Plugin.Permissions.Abstractions;
 using GalaSoft.MvvmLight.Ioc;
 using Selvovia.MeteoRadar.Mobile.Models;
 using Selvovia.MeteoRadar.Mobile.ViewModels;
-using Selvovia.MeteoRadar.Mobile.DataAccess.DbManager;
+using static Selvovia.MeteoRadar.Mobile.DataAccess.DbManager;
 using System.Globalization;
 using System.Collections.Generic;
 

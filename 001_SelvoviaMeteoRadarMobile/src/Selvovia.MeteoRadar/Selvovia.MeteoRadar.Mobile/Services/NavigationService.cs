@@ -1,5 +1,5 @@
 using Xamarin.Forms;
-using Selvovia.MeteoRadar.Mobile.Views.MenuPage;
+using static Selvovia.MeteoRadar.Mobile.Views.MenuPage;
 
 namespace Selvovia.MeteoRadar.Mobile.Services
 {
