@@ -6,12 +6,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Loader;
 using System.Text;
 using System.Text.RegularExpressions;
 using Android.App;
-using CommonServiceLocator;
-using GalaSoft.MvvmLight.Ioc;
-using SQLite;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -20,35 +18,54 @@ namespace DeviceStandIn
     public sealed class Phone
     {
         private readonly TextWriter _output;
-        private readonly StringBuilder _shown = new StringBuilder();
-        private readonly List<(Action Tap, bool Enabled)> _tappables = new List<(Action, bool)>();
-        private Looper _looper;
+        private Func<string, string> _do;
 
-        /// <summary>A phone on which the app is freshly installed: no permission granted yet.</summary>
-        public Phone(TextWriter output)
-        {
-            _output = output;
-            Activity.GrantedPermissions.Clear();
-        }
+        public Phone(TextWriter output) => _output = output;
 
-        private static Page mainPage => Application.Current?.MainPage;
-
-        /// <summary>Starts the app in a new process, as a tap on its launcher icon does.</summary>
+        /// <summary>
+        /// Starts the app in a new process, as a tap on its launcher icon does: the app and the stand-ins load
+        /// afresh, so none of their statics outlives the previous start.
+        /// </summary>
         public string Start()
         {
+            var process = new ProcessContext().LoadFromAssemblyPath(typeof(Phone).Assembly.Location).GetType(typeof(AppProcess).FullName);
+            _do = (Func<string, string>)Delegate.CreateDelegate(typeof(Func<string, string>), Activator.CreateInstance(process, _output), "Do");
+            return _do("show");
+        }
+
+        public string Do(string command) => _do(command);
+
+        private sealed class ProcessContext : AssemblyLoadContext
+        {
+            protected override Assembly Load(AssemblyName assemblyName)
+            {
+                var path = Path.Combine(AppContext.BaseDirectory, assemblyName.Name + ".dll");
+                return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+            }
+        }
+    }
+
+    /// <summary>The app's process on the phone, and the phone's screen.</summary>
+    public sealed class AppProcess
+    {
+        private readonly TextWriter _output;
+        private readonly StringBuilder _shown = new StringBuilder();
+        private readonly List<(Action Tap, bool Enabled)> _tappables = new List<(Action, bool)>();
+        private readonly Looper _looper = new Looper();
+
+        public AppProcess(TextWriter output)
+        {
+            _output = output;
+            Looper.Output = line => _shown.AppendLine(line);
             // the app's files folder, made at install
             Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
-            _looper = new Looper();
-            Looper.Output = line => _shown.AppendLine(line);
-            SimpleIoc.Default.Reset();
-            ServiceLocator.SetLocatorProvider(null);
-            SQLiteAsyncConnection.ResetPool();
             var launcher = Directory.GetFiles(AppContext.BaseDirectory, "*.dll")
                 .SelectMany(typesOf)
                 .First(x => x.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Activity.Launch(launcher);
-            return show();
         }
+
+        private static Page mainPage => Application.Current?.MainPage;
 
         public string Do(string command)
         {
@@ -101,15 +118,18 @@ namespace DeviceStandIn
             return show();
         }
 
+        /// <summary>The types of an app (an assembly built on Mono.Android), loaded in this process.</summary>
         private static IEnumerable<Type> typesOf(string assemblyPath)
         {
             try
             {
-                return Assembly.LoadFrom(assemblyPath).GetTypes();
+                var assembly = AssemblyLoadContext.GetLoadContext(typeof(AppProcess).Assembly)
+                    .LoadFromAssemblyName(AssemblyName.GetAssemblyName(assemblyPath));
+                return assembly.GetReferencedAssemblies().Any(x => x.Name == "Mono.Android") ? assembly.GetTypes() : Type.EmptyTypes;
             }
-            catch (Exception e) when (e is BadImageFormatException || e is ReflectionTypeLoadException || e is FileLoadException)
+            catch (Exception e) when (e is BadImageFormatException || e is FileLoadException || e is FileNotFoundException)
             {
-                return Enumerable.Empty<Type>();
+                return Type.EmptyTypes;
             }
         }
 
@@ -190,7 +210,8 @@ namespace DeviceStandIn
             {
                 foreach (var cell in list.Cells)
                 {
-                    var rowNumber = number(() => list.NotifyRowTapped(cell.BindingContext), isEnabled(cell.View));
+                    // a row is tapped whatever its content looks like; the app decides what a tap does
+                    var rowNumber = number(() => list.NotifyRowTapped(cell.BindingContext), true);
                     var rowParts = new List<string>();
                     walk(cell.View, rowParts, cell.View);
                     parts.Add(rowNumber + "row" + marks(cell.View, null, !isEnabled(cell.View)) + ": " + string.Join(" | ", rowParts));

@@ -42,7 +42,7 @@ namespace Android.App
         public static Activity Current { get; private set; }
 
         /// <summary>The runtime permissions the user has granted to the app on this device.</summary>
-        public static HashSet<string> GrantedPermissions { get; } = new HashSet<string>();
+        private static readonly HashSet<string> _grantedPermissions = new HashSet<string>();
 
         /// <summary>Creates the activity and calls its OnCreate, as the device does when it starts one.</summary>
         public static Activity Launch(Type activityType)
@@ -75,7 +75,7 @@ namespace Android.App
         }
 
         public Permission CheckSelfPermission(string permission) =>
-            GrantedPermissions.Contains(permission) ? Permission.Granted : Permission.Denied;
+            _grantedPermissions.Contains(permission) ? Permission.Granted : Permission.Denied;
 
         /// <summary>True once the user has refused the permission; this device's user always allows.</summary>
         public bool ShouldShowRequestPermissionRationale(string permission) => false;
@@ -84,7 +84,7 @@ namespace Android.App
         public void RequestPermissions(string[] permissions, int requestCode)
         {
             Looper.Output("permission prompt: allow " + string.Join(", ", permissions) + "? [Allow]");
-            GrantedPermissions.UnionWith(permissions);
+            _grantedPermissions.UnionWith(permissions);
             var results = permissions.Select(CheckSelfPermission).ToArray();
             Looper.Main.Post(_ => OnRequestPermissionsResult(requestCode, permissions, results), null);
         }

@@ -43,13 +43,6 @@ namespace GalaSoft.MvvmLight.Ioc
 
         public bool IsRegistered<T>() => _factories.ContainsKey(typeof(T));
 
-        /// <summary>Forgets every registration and instance, as a new process would.</summary>
-        public void Reset()
-        {
-            _factories.Clear();
-            _instances.Clear();
-        }
-
         public object GetInstance(Type serviceType) => GetInstance(serviceType, null);
 
         public object GetInstance(Type serviceType, string key)

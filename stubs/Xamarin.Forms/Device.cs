@@ -49,8 +49,6 @@ namespace Xamarin.Forms
                 subscription.Callback(sender);
             }
         }
-
-        internal static void Reset() => _subscriptions.Clear();
     }
 
     public static class DependencyService
@@ -71,12 +69,6 @@ namespace Xamarin.Forms
                 _instances[typeof(T)] = instance = Activator.CreateInstance(implementation);
             }
             return (T)instance;
-        }
-
-        internal static void Reset()
-        {
-            _implementations.Clear();
-            _instances.Clear();
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Xamarin.Forms
             Current = this;
         }
 
-        public static Application Current { get; internal set; }
+        public static Application Current { get; private set; }
         public ResourceDictionary Resources { get; set; }
         public Page MainPage { get; set; }
     }

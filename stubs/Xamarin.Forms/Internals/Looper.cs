@@ -1,5 +1,5 @@
 // Stand-in for the Android main looper that Xamarin.Forms runs on: one UI thread for timer ticks, await
-// continuations and user input. A new Looper is a new app process: the process-wide registries start empty.
+// continuations and user input.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -21,9 +21,6 @@ namespace Xamarin.Forms.Internals
         {
             Main = this;
             SetSynchronizationContext(this);
-            MessagingCenter.Reset();
-            DependencyService.Reset();
-            Application.Current = null;
         }
 
         public static Looper Main { get; private set; }
