@@ -157,7 +157,7 @@ namespace DeviceStandIn
                 var lines = new List<string> { "== " + ((mainPage as MasterDetailPage)?.IsPresented == true ? "menu" : page.Title) + " ==" };
                 if (page.ToolbarItems.Any())
                 {
-                    lines.Add("toolbar: " + string.Join("  ", page.ToolbarItems.Select(x => number(x.Activate, true) + (x.Text ?? imageName(x.Icon)))));
+                    lines.Add("toolbar: " + string.Join("  ", page.ToolbarItems.Select(x => number(x.Activate, true) + imageName(x.Icon))));
                 }
                 walk((page as ContentPage)?.Content, lines, null);
                 _shown.AppendLine(string.Join(Environment.NewLine, lines));

@@ -119,9 +119,9 @@ namespace Android.Content
         private readonly Dictionary<string, object> _extras = new Dictionary<string, object>();
         private string _type;
 
-        public Intent(string action) => Action = action;
+        private readonly string _action;
 
-        public string Action { get; }
+        public Intent(string action) => _action = action;
 
         public Intent SetType(string type)
         {
@@ -143,9 +143,9 @@ namespace Android.Content
             return chooser;
         }
 
-        public override string ToString() => Action == ActionChooser
+        public override string ToString() => _action == ActionChooser
             ? "share chooser: " + _extras["android.intent.extra.TITLE"] + " -> " + _extras["android.intent.extra.INTENT"]
-            : string.Join(" ", new object[] { Action, _type }.Concat(_extras.Values));
+            : string.Join(" ", new object[] { _action, _type }.Concat(_extras.Values));
     }
 }
 

@@ -241,7 +241,7 @@ namespace Xamarin.Forms
         public void NotifyRowTapped(object item)
         {
             SelectedItem = item;
-            ItemTapped?.Invoke(this, new ItemTappedEventArgs(null, item));
+            ItemTapped?.Invoke(this, new ItemTappedEventArgs(item));
         }
 
         public void BeginRefresh()
@@ -274,20 +274,13 @@ namespace Xamarin.Forms
 
     public class ItemTappedEventArgs : EventArgs
     {
-        public ItemTappedEventArgs(object group, object item)
-        {
-            Group = group;
-            Item = item;
-        }
-
-        public object Group { get; }
+        public ItemTappedEventArgs(object item) => Item = item;
         public object Item { get; }
     }
 
     public class ToolbarItem : Element
     {
         public FileImageSource Icon { get; set; }
-        public string Text { get; set; }
         public event EventHandler Clicked;
 
         public void Activate() => Clicked?.Invoke(this, EventArgs.Empty);
@@ -314,31 +307,18 @@ namespace Xamarin.Forms
 
     public struct Color
     {
-        public static readonly Color White = new Color(1, 1, 1, 1);
-        public static readonly Color Transparent = new Color(1, 1, 1, 0);
+        public static readonly Color White = new Color(0xFFFFFFFF);
+        public static readonly Color Transparent = new Color(0x00FFFFFF);
 
-        public Color(double r, double g, double b, double a)
-        {
-            R = r;
-            G = g;
-            B = b;
-            A = a;
-        }
+        private readonly uint _argb;
 
-        public double R { get; }
-        public double G { get; }
-        public double B { get; }
-        public double A { get; }
+        private Color(uint argb) => _argb = argb;
 
         /// <summary>#RRGGBB or #AARRGGBB.</summary>
         public static Color FromHex(string hex)
         {
             var argb = uint.Parse(hex.TrimStart('#'), NumberStyles.HexNumber);
-            if (hex.Length <= 7)
-            {
-                argb |= 0xFF000000;
-            }
-            return new Color(((argb >> 16) & 0xFF) / 255.0, ((argb >> 8) & 0xFF) / 255.0, (argb & 0xFF) / 255.0, (argb >> 24) / 255.0);
+            return new Color(hex.Length <= 7 ? argb | 0xFF000000 : argb);
         }
     }
 

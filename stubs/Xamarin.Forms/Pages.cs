@@ -35,7 +35,7 @@ namespace Xamarin.Forms
         public string Title { get; set; }
         public FileImageSource Icon { get; set; }
         public IList<ToolbarItem> ToolbarItems { get; } = new List<ToolbarItem>();
-        public bool IsShown { get; private set; }
+        protected bool IsShown { get; private set; }
 
         public INavigation Navigation
         {

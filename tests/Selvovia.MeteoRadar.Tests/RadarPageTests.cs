@@ -80,6 +80,21 @@ namespace Selvovia.MeteoRadar.Tests
         }
 
         [Fact]
+        public void Radar_WithAnUnreadableIndex_AlertsAndFallsBackToTheIndexCachedToday()
+        {
+            serveRadar("TRENTINO_", 3);
+            var phone = open("ITALIA NORD EST", "TRENTINO A.A.");
+            phone.Do("back");
+            TestPhone.ServeToday("TRENTINO_.txt", "tre");
+
+            phone.Tap("TRENTINO A.A.");
+
+            Assert.Contains("alert: Errore | The input string 'tre' was not in a correct format. [OK]", phone.Screen);
+            phone.WaitFor("img TRENTINO_0002.jpg");
+            Assert.Equal(new[] { "TRENTINO_0000.jpg", "TRENTINO_0001.jpg", "TRENTINO_0002.jpg" }, thumbnails(phone));
+        }
+
+        [Fact]
         public void Forecasts_VenetoWorksLikeARadar_MeteonetworkOnesCycleTheirFramesWithoutShare()
         {
             serveRadar("PREV_GRAF_VENETO_", 3);

@@ -30,8 +30,6 @@ namespace Xamarin.Forms.Internals
 
         public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
 
-        public override void Send(SendOrPostCallback d, object state) => d(state);
-
         public override SynchronizationContext CreateCopy() => this;
 
         public override void OperationStarted() => Interlocked.Increment(ref _pendingOperations);
