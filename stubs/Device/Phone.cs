@@ -62,7 +62,7 @@ namespace DeviceStandIn
             var launcher = Directory.GetFiles(AppContext.BaseDirectory, "*.dll")
                 .SelectMany(typesOf)
                 .First(x => x.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-            Activity.Launch(launcher);
+            _looper.Post(_ => Activity.Launch(launcher), null);
         }
 
         private static Page mainPage => Application.Current?.MainPage;
@@ -70,6 +70,20 @@ namespace DeviceStandIn
         public string Do(string command)
         {
             var words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.FirstOrDefault() == "wait" && words.Length == 2 && double.TryParse(words[1], out var seconds))
+            {
+                _looper.Run(TimeSpan.FromSeconds(seconds), false);
+            }
+            else
+            {
+                // user input is queued to the UI thread, as the main looper does
+                _looper.Post(_ => input(command, words), null);
+            }
+            return show();
+        }
+
+        private void input(string command, string[] words)
+        {
             var master = mainPage as MasterDetailPage;
             switch (words.FirstOrDefault())
             {
@@ -108,14 +122,10 @@ namespace DeviceStandIn
                         _shown.AppendLine("nothing to pull");
                     }
                     break;
-                case "wait" when words.Length == 2 && double.TryParse(words[1], out var seconds):
-                    _looper.Run(TimeSpan.FromSeconds(seconds), false);
-                    break;
                 default:
                     _shown.AppendLine("unknown command: " + command + " (show, tap N, back, menu, pull, wait S, quit)");
                     break;
             }
-            return show();
         }
 
         /// <summary>The types of an app (an assembly built on Mono.Android), loaded in this process.</summary>

@@ -20,7 +20,6 @@ namespace Xamarin.Forms.Internals
         public Looper()
         {
             Main = this;
-            SetSynchronizationContext(this);
         }
 
         public static Looper Main { get; private set; }
@@ -45,7 +44,20 @@ namespace Xamarin.Forms.Internals
         /// </summary>
         public void Run(TimeSpan time, bool untilIdle)
         {
-            var end = _clock.Elapsed + time;
+            var previous = Current;
+            SetSynchronizationContext(this);
+            try
+            {
+                runUntil(_clock.Elapsed + time, untilIdle);
+            }
+            finally
+            {
+                SetSynchronizationContext(previous);
+            }
+        }
+
+        private void runUntil(TimeSpan end, bool untilIdle)
+        {
             while (true)
             {
                 foreach (var timer in _timers.Where(x => x.Due <= _clock.Elapsed).ToList())
