@@ -32,7 +32,6 @@ namespace Android.App
 
     public enum Result
     {
-        Canceled = 0,
         Ok = -1,
     }
 

@@ -83,7 +83,7 @@ namespace Xamarin.Forms
 
     public enum ScrollToPosition
     {
-        MakeVisible, Start, Center, End
+        End = 3,
     }
 
     public class ScrollView : View

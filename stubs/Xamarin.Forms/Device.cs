@@ -10,10 +10,10 @@ namespace Xamarin.Forms
     {
         public static string RuntimePlatform { get; internal set; }
 
-        public static void OnPlatform(Action iOS = null, Action Android = null, Action WinPhone = null, Action Default = null)
+        public static void OnPlatform(Action iOS = null, Action Android = null, Action WinPhone = null)
         {
             var action = RuntimePlatform == "iOS" ? iOS : RuntimePlatform == "Android" ? Android : WinPhone;
-            (action ?? Default)?.Invoke();
+            action?.Invoke();
         }
 
         public static T OnPlatform<T>(T iOS, T Android, T WinPhone) =>
