@@ -12,6 +12,7 @@ using System.Text.RegularExpressions;
 using Android.App;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Android;
 
 namespace DeviceStandIn
 {
@@ -105,7 +106,8 @@ namespace DeviceStandIn
                 case "back":
                     if (((master?.Detail ?? mainPage) as NavigationPage)?.PopAsync().Result == null)
                     {
-                        _shown.AppendLine("nothing to go back to");
+                        // nothing left to pop: the activity closes, as Android does
+                        Activity.Current?.Finish();
                     }
                     break;
                 case "menu" when master != null:
@@ -143,9 +145,10 @@ namespace DeviceStandIn
             }
         }
 
+        /// <summary>The page on screen; none while an activity that doesn't show the app is in front.</summary>
         private static Page screen()
         {
-            var page = mainPage;
+            var page = Activity.Current is FormsAppCompatActivity ? mainPage : null;
             if (page is MasterDetailPage master)
             {
                 page = master.IsPresented ? master.Master : master.Detail;
@@ -171,6 +174,10 @@ namespace DeviceStandIn
                 }
                 walk((page as ContentPage)?.Content, lines, null);
                 _shown.AppendLine(string.Join(Environment.NewLine, lines));
+            }
+            else
+            {
+                _shown.AppendLine(Activity.Current == null ? "(app closed)" : "(blank screen)");
             }
             var shown = _shown.ToString();
             _shown.Clear();

@@ -40,6 +40,9 @@ namespace Android.App
         /// <summary>The activity in the foreground, as the device sees it.</summary>
         public static Activity Current { get; private set; }
 
+        /// <summary>The app's task: the activities started and not finished, the foreground one last.</summary>
+        private static readonly List<Activity> _task = new List<Activity>();
+
         /// <summary>The runtime permissions the user has granted to the app on this device.</summary>
         private static readonly HashSet<string> _grantedPermissions = new HashSet<string>();
 
@@ -48,12 +51,25 @@ namespace Android.App
         {
             var activity = (Activity)Activator.CreateInstance(activityType);
             Current = activity;
+            _task.Add(activity);
             activity.OnCreate(null);
             return activity;
         }
 
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
+        }
+
+        protected virtual void OnDestroy()
+        {
+        }
+
+        /// <summary>Closes the activity; the one below it in the task, if any, comes back to the foreground.</summary>
+        public void Finish()
+        {
+            _task.Remove(this);
+            Current = _task.LastOrDefault();
+            OnDestroy();
         }
 
         public void StartActivity(Type activityType) => Looper.Main.Post(_ => Launch(activityType), null);

@@ -27,19 +27,24 @@ namespace Xamarin.Forms
 
     public static class MessagingCenter
     {
-        private static readonly List<(string Message, Type SenderType, Action<object> Callback)> _subscriptions =
-            new List<(string, Type, Action<object>)>();
+        private static readonly List<(object Subscriber, string Message, Type SenderType, Action<object> Callback)> _subscriptions =
+            new List<(object, string, Type, Action<object>)>();
 
         public static void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null)
             where TSender : class
         {
-            _subscriptions.Add((message, typeof(TSender), sender =>
+            _subscriptions.Add((subscriber, message, typeof(TSender), sender =>
             {
                 if (source == null || source == sender)
                 {
                     callback((TSender)sender);
                 }
             }));
+        }
+
+        public static void Unsubscribe<TSender>(object subscriber, string message) where TSender : class
+        {
+            _subscriptions.RemoveAll(x => x.Subscriber == subscriber && x.Message == message && x.SenderType == typeof(TSender));
         }
 
         public static void Send<TSender>(TSender sender, string message) where TSender : class

@@ -1,6 +1,8 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Selvovia.MeteoRadar.Tests
@@ -15,6 +17,15 @@ namespace Selvovia.MeteoRadar.Tests
             {
                 TestPhone.ServeToday($"{prefix}{i:0000}.jpg", "image " + i);
             }
+        }
+
+        /// <summary>Serves the file through a named pipe: its download hangs until the test writes the pipe.</summary>
+        private static string serveSlowly(string name)
+        {
+            var path = Path.Combine(TestPhone.RadarFolder, "radar-images.example", "radarimages", TestPhone.Today, name);
+            File.Delete(path);
+            Process.Start("mkfifo", path).WaitForExit();
+            return path;
         }
 
         private static TestPhone open(string menuEntry, string radar)
@@ -50,6 +61,53 @@ namespace Selvovia.MeteoRadar.Tests
         }
 
         [Fact]
+        public void Radar_AnImageSlowerThanATick_IsDownloadedAndShownOnce()
+        {
+            serveRadar("C128_", 6);
+            var slow = serveSlowly("C128_0001.jpg");
+            try
+            {
+                var phone = open("ITALIA NORD EST", "FRIULI 128 KM");
+                var written = Task.Run(async () =>
+                {
+                    await Task.Delay(3500);
+                    File.WriteAllText(slow, "image 1");
+                });
+
+                phone.WaitFor("img C128_0005.jpg");
+
+                written.Wait();
+                Assert.Equal(new[] { "C128_0001.jpg", "C128_0002.jpg", "C128_0003.jpg", "C128_0004.jpg", "C128_0005.jpg" }, thumbnails(phone));
+            }
+            finally
+            {
+                File.Delete(slow);
+            }
+        }
+
+        [Fact]
+        public void Radar_LeftWhileItsIndexLoads_DownloadsNoImagesAfterwards()
+        {
+            serveRadar("C128_", 3);
+            var slow = serveSlowly("C128_.txt");
+            try
+            {
+                var phone = open("ITALIA NORD EST", "FRIULI 128 KM");
+                phone.Do("back");
+                File.WriteAllText(slow, "3\n");
+
+                phone.Do("wait 3");
+
+                Assert.StartsWith("== ITALIA NORD EST ==", phone.Screen);
+                Assert.Equal(new[] { "C128_.txt" }, Directory.GetFiles(Path.Combine(phone.Personal, TestPhone.Today)).Select(Path.GetFileName));
+            }
+            finally
+            {
+                File.Delete(slow);
+            }
+        }
+
+        [Fact]
         public void Thumbnail_TappedPausesOnItsImage_TappedAgainRestartsTheAnimation()
         {
             serveRadar("T128_", 12);
@@ -80,7 +138,7 @@ namespace Selvovia.MeteoRadar.Tests
         }
 
         [Fact]
-        public void Radar_WithAnUnreadableIndex_AlertsAndFallsBackToTheIndexCachedToday()
+        public void Radar_WithAnUnreadableOrUnreachableIndex_AlertsAndFallsBackToTheIndexCachedToday()
         {
             serveRadar("TRENTINO_", 3);
             var phone = open("ITALIA NORD EST", "TRENTINO A.A.");
@@ -90,6 +148,13 @@ namespace Selvovia.MeteoRadar.Tests
             phone.Tap("TRENTINO A.A.");
 
             Assert.Contains("alert: Errore | The input string 'tre' was not in a correct format. [OK]", phone.Screen);
+            phone.WaitFor("img TRENTINO_0002.jpg");
+            Assert.Equal(new[] { "TRENTINO_0000.jpg", "TRENTINO_0001.jpg", "TRENTINO_0002.jpg" }, thumbnails(phone));
+
+            phone.Do("back");
+            File.Delete(Path.Combine(TestPhone.RadarFolder, "radar-images.example", "radarimages", TestPhone.Today, "TRENTINO_.txt"));
+            phone.Tap("TRENTINO A.A.");
+            Assert.Contains("alert: Errore | Controlla disponibilità di rete! ", phone.Screen);
             phone.WaitFor("img TRENTINO_0002.jpg");
             Assert.Equal(new[] { "TRENTINO_0000.jpg", "TRENTINO_0001.jpg", "TRENTINO_0002.jpg" }, thumbnails(phone));
         }

@@ -29,6 +29,7 @@ namespace Selvovia.MeteoRadar.Tests
             var nordEst = await repository.FindAsync(x => x.RadarZone == RadarFactory.RadarZoneEnum.ItaliaNordEst, null, x => x.Descrizione, false);
             Assert.Equal(new[] { "VENETO 256 KM", "VENETO 128 KM", "TRENTINO A.A.", "FRIULI 256 KM", "FRIULI 128 KM" }, nordEst.Select(x => x.Descrizione));
             Assert.Null(await repository.Get(x => x.IsFavorite));
+            Assert.Equal("TRENTINO A.A.", (await repository.Get(null, x => x.Regione == "Trentino")).Descrizione);
 
             await repository.DeleteAllAndAddRange(PrevisioniFactory.GetRadarPrevisioni());
             var all = await repository.All();

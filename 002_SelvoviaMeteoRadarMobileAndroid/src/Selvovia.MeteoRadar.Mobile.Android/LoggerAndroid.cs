@@ -16,33 +16,33 @@ namespace Selvovia.MeteoRadar.Mobile.Droid
 
 		public void Debug (string text, params object [] args)
 		{
-            _logger.Debug(text);
+            _logger.Debug(text, args);
 		}
 
 		public void Error (string text, params object [] args)
 		{
-            _logger.Error(text);
+            _logger.Error(text, args);
         }
 
 		public void Fatal (string text, params object [] args)
 		{
-            _logger.Fatal(text);
+            _logger.Fatal(text, args);
         }
 
 		public void Info (string text, params object [] args)
 		{
-            _logger.Info(text);
+            _logger.Info(text, args);
 		}
 
 		public void Trace (string text, params object [] args)
 		{
-            _logger.Trace(text);
+            _logger.Trace(text, args);
 
         }
 
 		public void Warn (string text, params object [] args)
 		{
-            _logger.Warn(text);
+            _logger.Warn(text, args);
 
         }
 		#endregion

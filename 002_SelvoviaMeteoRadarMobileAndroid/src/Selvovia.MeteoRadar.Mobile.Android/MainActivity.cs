@@ -35,6 +35,12 @@ namespace Selvovia.MeteoRadar.Mobile.Droid
 
             LoadApplication(new App());
         }
+
+        protected override void OnDestroy()
+        {
+            MessagingCenter.Unsubscribe<GifInfo>(this, "ShareGif");
+            base.OnDestroy();
+        }
         private async void ShareGifImage(GifInfo gifInfo)
         {
             byte[] bytes = gifInfo.GifBytes;

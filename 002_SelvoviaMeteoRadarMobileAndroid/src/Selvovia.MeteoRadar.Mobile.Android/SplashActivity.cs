@@ -11,6 +11,7 @@ namespace Selvovia.MeteoRadar.Mobile.Droid
             base.OnCreate(bundle);
             ApplicationStartup.StartUp(this);
             StartActivity(typeof(MainActivity));
+            Finish();
         }
     }
 }

@@ -114,7 +114,7 @@ namespace Selvovia.MeteoRadar.Mobile.DataAccess
             }
             else
             {
-                listDbItemResult = await _db.Conn.Table<TDbItem>().Where(x => predicateOnDbItem(x)).ToListAsync();
+                listDbItemResult = (await _db.Conn.Table<TDbItem>().ToListAsync()).Where(predicateOnDbItem).ToList();
             }
 
             if (listDbItemResult.Count() == 0)

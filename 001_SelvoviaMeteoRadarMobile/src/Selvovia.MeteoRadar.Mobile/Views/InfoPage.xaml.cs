@@ -39,7 +39,7 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             Device.OpenUri(new Uri(Device.OnPlatform(
             iOS: "itms-apps://itunes.apple.com/us/app/selvovia-meteo-radar-lite/id1292672597?l=it&ls=1&mt=8",
             Android: uwpURI,
-            WinPhone: ""))
+            WinPhone: uwpURI))
             );
         }
     }

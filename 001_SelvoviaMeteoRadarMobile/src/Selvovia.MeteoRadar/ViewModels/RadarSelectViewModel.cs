@@ -148,7 +148,15 @@ namespace Selvovia.MeteoRadar.Mobile.ViewModels
                 if (record != null)
                 {
                     record.IsFavorite = !record.IsFavorite;
-                    await this._radarRepository.Update(record);
+                    try
+                    {
+                        await this._radarRepository.Update(record);
+                    }
+                    catch
+                    {
+                        record.IsFavorite = !record.IsFavorite;
+                        throw;
+                    }
                     
                 }
                 else

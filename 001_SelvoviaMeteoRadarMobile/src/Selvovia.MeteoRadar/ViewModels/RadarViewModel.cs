@@ -202,7 +202,7 @@ namespace Selvovia.MeteoRadar.Mobile.ViewModels
             // Fail-safe methods: GPS of Smartphone not enable or not available
             if (pos.PosizioneGpsNonAcquisita == true)
             {
-                if (!locator.IsGeolocationAvailable)
+                if (locator == null || !locator.IsGeolocationAvailable)
                 {
                     pos.PosizioneGpsNonAcquisita = true;
                     pos.PosizioneGpsNonAcquisitaMotivo = MotivoPosizioneGpsNonAcquisitaEnum.GpsNonDisponibile;

@@ -35,6 +35,9 @@ namespace Selvovia.MeteoRadar.Mobile.Views
         private int _numeroImmaginiMassimeImpostate = 5;
         private int _contatoreIndiceFile;
         private bool _animationStarted;
+        private Task _visualizzazioneInCorso = Task.CompletedTask;
+        private bool _sePaginaVisibile;
+        private bool _seTimerAttivo;
         private UserSettings.TipoVisualizzazione _regioneSceltaEnum;
 
         private bool _seHtmlFileCaricato;
@@ -69,30 +72,27 @@ namespace Selvovia.MeteoRadar.Mobile.Views
                 _slideInterval = 1000; //** Forecast Graph Image Fixed Interval
             }
 
-            Device.StartTimer(TimeSpan.FromMilliseconds(_slideInterval), timer_tick);
-
-            MessagingCenter.Subscribe<string>(this, "ShareActivityIsPresented", (isShareActivityPresented) => {
-                if (isShareActivityPresented == "false")
-                {
-                    _seShareActivityPresented = false;
-                }
-            });
         }
 
         private bool timer_tick()
         {
-            if (_animationStarted)
+            if (!_sePaginaVisibile)
+            {
+                return _seTimerAttivo = false;
+            }
+
+            if (_animationStarted && _visualizzazioneInCorso.IsCompleted)
             {
                 if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia.ToString() ||
                     _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniItalia.ToString() ||
                     _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveNordItalia.ToString() ||
                     _regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveCentroItalia.ToString())
                 {
-                    displayImagesPrevisioni();
+                    _visualizzazioneInCorso = displayImagesPrevisioni();
                 }
                 else
                 {
-                    displayImages();
+                    _visualizzazioneInCorso = displayImages();
                 }
             }
             return true;
@@ -101,6 +101,19 @@ namespace Selvovia.MeteoRadar.Mobile.Views
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            _sePaginaVisibile = true;
+            if (!_seTimerAttivo)
+            {
+                _seTimerAttivo = true;
+                Device.StartTimer(TimeSpan.FromMilliseconds(_slideInterval), timer_tick);
+            }
+
+            MessagingCenter.Subscribe<string>(this, "ShareActivityIsPresented", (isShareActivityPresented) => {
+                if (isShareActivityPresented == "false")
+                {
+                    _seShareActivityPresented = false;
+                }
+            });
             await bindData();
             cancellationToken = tokenSource.Token;
         }
@@ -109,11 +122,13 @@ namespace Selvovia.MeteoRadar.Mobile.Views
         {
             base.OnDisappearing();
             _animationStarted = false;
+            _sePaginaVisibile = false;
+            MessagingCenter.Unsubscribe<string>(this, "ShareActivityIsPresented");
         }
 
         private async Task bindData()
         {
-            _regioneSceltaString = _radarSelezionato.Regione;
+            _regioneSceltaString = _viewModel.RadarSelezionato.Regione;
             _sceltaSoloImmagini = !switchImmaginiMappa.IsToggled;
             _seVisualizzaFulmini = switchImmaginiFulmini.IsToggled;
             _seToolbarItemShareAbilitato = true;
@@ -478,11 +493,12 @@ namespace Selvovia.MeteoRadar.Mobile.Views
                 await _viewModel.CallCreateDirectoryIfNotExists(relativePathWithFileName);
                 if (!await _viewModel.CallFileExists(relativePathWithFileName))
                 {
-                    var client = new HttpClient();
+                    using (var client = new HttpClient())
+                    {
+                        var bytes = await client.GetByteArrayAsync(new Uri(fullFileNameOrigine));
 
-                    var bytes = await client.GetByteArrayAsync(new Uri(fullFileNameOrigine));
-
-                    await _viewModel.CallSaveNewFile(relativePathWithFileName, bytes);
+                        await _viewModel.CallSaveNewFile(relativePathWithFileName, bytes);
+                    }
                 }
 
                 string fileNameDaVisualizzare = Device.OnPlatform<string>(
@@ -519,6 +535,7 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             catch(HttpRequestException ex)
             {
                 await base.DisplayAlert("Errore", "Controlla disponibilità di rete! " + ex.Message, "OK");
+                HideProgressMessaggeCaricamento();
             }
             catch (Exception ex)
             {
@@ -688,6 +705,10 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 
                 started = true; //fa partire la visualizzazione delle immagini su Home
             }
+            else
+            {
+                HideProgressMessaggeCaricamento();
+            }
 
             return started;
         }
@@ -730,6 +751,18 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             catch (HttpRequestException ex)
             {
                 await DisplayAlert("Errore", "Controlla disponibilità di rete! " + ex.Message, "OK");
+
+                try
+                {
+                    if (await _viewModel.CallFileExists(relativePathWithFileName))
+                    {
+                        counter = await getCounterFromByteArray(await _viewModel.CallGetByteArrayFromFile(relativePathWithFileName));
+                    }
+                }
+                catch (Exception ex2)
+                {
+                    await DisplayAlert("Errore", ex2.Message, "OK");
+                }
             }
             catch (Exception ex)
             {
