@@ -71,7 +71,6 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 _slideInterval = 1000; //** Forecast Graph Image Fixed Interval
             }
-
         }
 
         private bool timer_tick()
