@@ -61,7 +61,7 @@ namespace Selvovia.MeteoRadar.Tests
         }
 
         [Fact]
-        public void Radar_AnImageSlowerThanATick_IsDownloadedAndShownOnce()
+        public async Task Radar_AnImageSlowerThanATick_IsDownloadedAndShownOnce()
         {
             serveRadar("C128_", 6);
             var slow = serveSlowly("C128_0001.jpg");
@@ -76,7 +76,7 @@ namespace Selvovia.MeteoRadar.Tests
 
                 phone.WaitFor("img C128_0005.jpg");
 
-                written.Wait();
+                await written;
                 Assert.Equal(new[] { "C128_0001.jpg", "C128_0002.jpg", "C128_0003.jpg", "C128_0004.jpg", "C128_0005.jpg" }, thumbnails(phone));
             }
             finally
