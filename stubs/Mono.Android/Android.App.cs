@@ -37,11 +37,11 @@ namespace Android.App
 
     public class Activity : Context
     {
-        /// <summary>The activity in the foreground, as the device sees it.</summary>
-        public static Activity Current { get; private set; }
-
         /// <summary>The app's task: the activities started and not finished, the foreground one last.</summary>
         private static readonly List<Activity> _task = new List<Activity>();
+
+        /// <summary>The activity in the foreground, as the device sees it.</summary>
+        public static Activity Current => _task.LastOrDefault();
 
         /// <summary>The runtime permissions the user has granted to the app on this device.</summary>
         private static readonly HashSet<string> _grantedPermissions = new HashSet<string>();
@@ -50,7 +50,6 @@ namespace Android.App
         public static Activity Launch(Type activityType)
         {
             var activity = (Activity)Activator.CreateInstance(activityType);
-            Current = activity;
             _task.Add(activity);
             activity.OnCreate(null);
             return activity;
@@ -68,7 +67,6 @@ namespace Android.App
         public void Finish()
         {
             _task.Remove(this);
-            Current = _task.LastOrDefault();
             OnDestroy();
         }
 
