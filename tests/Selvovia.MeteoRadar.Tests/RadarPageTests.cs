@@ -22,7 +22,7 @@ namespace Selvovia.MeteoRadar.Tests
         /// <summary>Serves the file through a named pipe: its download hangs until the test writes the pipe.</summary>
         private static string serveSlowly(string name)
         {
-            var path = Path.Combine(TestPhone.RadarFolder, "radar-images.example", "radarimages", TestPhone.Today, name);
+            var path = TestPhone.ServedToday(name);
             File.Delete(path);
             Process.Start("mkfifo", path).WaitForExit();
             return path;
@@ -152,7 +152,7 @@ namespace Selvovia.MeteoRadar.Tests
             Assert.Equal(new[] { "TRENTINO_0000.jpg", "TRENTINO_0001.jpg", "TRENTINO_0002.jpg" }, thumbnails(phone));
 
             phone.Do("back");
-            File.Delete(Path.Combine(TestPhone.RadarFolder, "radar-images.example", "radarimages", TestPhone.Today, "TRENTINO_.txt"));
+            File.Delete(TestPhone.ServedToday("TRENTINO_.txt"));
             phone.Tap("TRENTINO A.A.");
             Assert.Contains("alert: Errore | Controlla disponibilità di rete! ", phone.Screen);
             phone.WaitFor("img TRENTINO_0002.jpg");

@@ -35,10 +35,13 @@ namespace Selvovia.MeteoRadar.Tests
         public string Personal => Path.Combine(Home, "Documents");
         public string Screen { get; private set; }
 
-        /// <summary>Lays out a file of the radar server for today: radarimages/yyyyMMdd/name.</summary>
+        /// <summary>Where the radar server keeps a file of today: radarimages/yyyyMMdd/name.</summary>
+        public static string ServedToday(string name) => Path.Combine(RadarFolder, "radar-images.example", "radarimages", Today, name);
+
+        /// <summary>Lays out a file of the radar server for today.</summary>
         public static void ServeToday(string name, string content)
         {
-            var path = Path.Combine(RadarFolder, "radar-images.example", "radarimages", Today, name);
+            var path = ServedToday(name);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, content);
         }
