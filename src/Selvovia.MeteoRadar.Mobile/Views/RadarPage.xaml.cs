@@ -31,8 +31,8 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 
         private int _slideInterval;
         private int _numFileDisponibili;
-        private int _numeroImmaginiMassime = 5;
-        private int _numeroImmaginiMassimeImpostate = 5;
+        private int _numeroImmaginiMassime = AppSettings.NUM_FILE_TO_SHOW;
+        private int _numeroImmaginiMassimeImpostate = AppSettings.NUM_FILE_TO_SHOW;
         private int _contatoreIndiceFile;
         private bool _animationStarted;
         private Task _visualizzazioneInCorso = Task.CompletedTask;
@@ -66,10 +66,10 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             BindingContext = _viewModel;
             _seHtmlFileCaricato = false;
 
-            _slideInterval = 1000; //** Radar Image Fixed Interval
+            _slideInterval = AppSettings.TIMER_INTERVAL_SLIDE_SHOW; //** Radar Image Fixed Interval
             if (_regioneSceltaEnum == UserSettings.TipoVisualizzazione.PrevisioniVeneto)
             {
-                _slideInterval = 1000; //** Forecast Graph Image Fixed Interval
+                _slideInterval = AppSettings.TIMER_INTERVAL_SLIDE_SHOW; //** Forecast Graph Image Fixed Interval
             }
         }
 
@@ -136,13 +136,13 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = "FULMINI_T128_";
-                    _prefixGifRadarScelto = "FULMINI_T128_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_VENETO_128_FULMINI;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_VENETO_128_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = "T128_";
-                    _prefixGifRadarScelto = "T128_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_VENETO_128;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_VENETO_128;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Veneto128;
             }
@@ -150,13 +150,13 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = "FULMINI_T256_";
-                    _prefixGifRadarScelto = "FULMINI_T256_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_VENETO_250_FULMINI;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_VENETO_250_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = "T256_";
-                    _prefixGifRadarScelto = "T256_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_VENETO_250;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_VENETO_250;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Veneto256;
             }
@@ -164,13 +164,13 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = "FULMINI_C128_";
-                    _prefixGifRadarScelto = "FULMINI_C128_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_FRIULI_128_FULMINI;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_FRIULI_128_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = "C128_";
-                    _prefixGifRadarScelto = "C128_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_FRIULI_128;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_FRIULI_128;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Friuli128;
             }
@@ -178,13 +178,13 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = "FULMINI_C256_";
-                    _prefixGifRadarScelto = "FULMINI_C256_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_FRIULI_250_FULMINI;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_FRIULI_250_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = "C256_";
-                    _prefixGifRadarScelto = "C256_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_FRIULI_250;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_FRIULI_250;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Friuli250;
             }
@@ -192,13 +192,13 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = "FULMINI_ITALIA_";
-                    _prefixGifRadarScelto = "FULMINI_ITALIA_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_ITALIA_FULMINI;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_ITALIA_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = "ITALIA_";
-                    _prefixGifRadarScelto = "ITALIA_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_ITALIA;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_ITALIA;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Italia;
             }
@@ -206,13 +206,13 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = "FULMINI_NORDOVEST_";
-                    _prefixGifRadarScelto = "FULMINI_NORDOVEST_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_NORDOVEST_ITALIA_FULMINI;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_NORDOVEST_ITALIA_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = "NORDOVEST_";
-                    _prefixGifRadarScelto = "NORDOVEST_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_NORDOVEST_ITALIA;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_NORDOVEST;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.NordOvestItalia;
             }
@@ -220,13 +220,13 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = "FULMINI_TRENTINO_";
-                    _prefixGifRadarScelto = "FULMINI_TRENTINO_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_TRENTINO_FULMINI;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_TRENTINO_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = "TRENTINO_";
-                    _prefixGifRadarScelto = "TRENTINO_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_TRENTINO;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_TRENTINO;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Trentino;
             }
@@ -234,26 +234,26 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = "FULMINI_CENTRO_";
-                    _prefixGifRadarScelto = "FULMINI_CENTRO_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_CENTRO_FULMINI;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_CENTRO_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = "CENTRO_";
-                    _prefixGifRadarScelto = "CENTRO_GIF_";
+                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_CENTRO;
+                    _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_CENTRO;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.CentroItalia;
             }
             else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia3H.ToString())
             {
-                _suffixImmaginiRadarScelto = "PREV_3H_";
-                _prefixGifRadarScelto = "PREV_3H_GIF_";
+                _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_PREV_NORD_ITALIA_3H;
+                _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_PREV_NORD_ITALIA_3H;
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.PrevisioniNordItalia3H;
             }
             else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniVeneto.ToString())
             {
-                _suffixImmaginiRadarScelto = "PREV_GRAF_VENETO_";
-                _prefixGifRadarScelto = "PREV_GRAF_VENETO_GIF_";
+                _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_PREV_VENETO;
+                _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_PREV_VENETO;
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.PrevisioniVeneto;
             }
             else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia.ToString())
@@ -387,73 +387,73 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             switch (_regioneSceltaEnum)
             {
                 case UserSettings.TipoVisualizzazione.Veneto128:
-                    neLat = "46.6638669705068"; neLong = "10.1037353515625";
-                    swLat = "43.9328628581057"; swLong = "13.2508178710938";
+                    neLat = AppSettings.RADAR_VENETO_128_neLat; neLong = AppSettings.RADAR_VENETO_128_neLong;
+                    swLat = AppSettings.RADAR_VENETO_128_swLat; swLong = AppSettings.RADAR_VENETO_128_swLong;
                     zoomLevel = "7";
                     break;
                 case UserSettings.TipoVisualizzazione.Veneto256:
-                    neLat = "47.934111764316846"; neLong = "8.43427488531149";
-                    swLat = "42.582764495267"; swLong = "14.8355957031778";
+                    neLat = AppSettings.RADAR_VENETO_256_neLat; neLong = AppSettings.RADAR_VENETO_256_neLong;
+                    swLat = AppSettings.RADAR_VENETO_256_swLat; swLong = AppSettings.RADAR_VENETO_256_swLong;
                     zoomLevel = "6";
                     break;
                 case UserSettings.TipoVisualizzazione.Friuli128:
-                    neLat = "47.024559907185"; neLong = "11.076025390625";
-                    swLat = "44.2583306447184"; swLong = "14.473046875";
+                    neLat = AppSettings.RADAR_FRIULI_128_neLat; neLong = AppSettings.RADAR_FRIULI_128_neLong;
+                    swLat = AppSettings.RADAR_FRIULI_128_swLat; swLong = AppSettings.RADAR_FRIULI_128_swLong;
                     zoomLevel = "7";
                     break;
                 case UserSettings.TipoVisualizzazione.Friuli250:
-                    neLat = "48.2130610746389"; neLong = "9.69724121093748";
-                    swLat = "43.0220687533803"; swLong = "15.8408447265625";
+                    neLat = AppSettings.RADAR_FRIULI_256_neLat; neLong = AppSettings.RADAR_FRIULI_256_neLong;
+                    swLat = AppSettings.RADAR_FRIULI_256_swLat; swLong = AppSettings.RADAR_FRIULI_256_swLong;
                     zoomLevel = "6";
                     break;
                 case UserSettings.TipoVisualizzazione.NordOvestItalia:
-                    neLat = "46.59974181917824"; neLong = "6.222814941406232";
-                    swLat = "43.65132936428173"; swLong = "10.075769042968762";
+                    neLat = AppSettings.RADAR_NORD_OVEST_ITALIA_neLat; neLong = AppSettings.RADAR_NORD_OVEST_ITALIA_neLong;
+                    swLat = AppSettings.RADAR_NORD_OVEST_ITALIA_swLat; swLong = AppSettings.RADAR_NORD_OVEST_ITALIA_swLong;
                     zoomLevel = "7";
                     break;
                 case UserSettings.TipoVisualizzazione.Italia:
-                    neLat = "47.62486887953294"; neLong = "5.0896130792025707";
-                    swLat = "35.698961112374391"; swLong = "20.065087890625012";
+                    neLat = AppSettings.RADAR_ITALIA_neLat; neLong = AppSettings.RADAR_ITALIA_neLong;
+                    swLat = AppSettings.RADAR_ITALIA_swLat; swLong = AppSettings.RADAR_ITALIA_swLong;
                     zoomLevel = "5";
                     break;
                 case UserSettings.TipoVisualizzazione.Trentino:
-                    neLat = "47.607375812456155"; neLong = "9.67526855468748";
-                    swLat = "45.278123515452144"; swLong = "12.693261718750012";
+                    neLat = AppSettings.RADAR_TRENTINO_neLat; neLong = AppSettings.RADAR_TRENTINO_neLong;
+                    swLat = AppSettings.RADAR_TRENTINO_swLat; swLong = AppSettings.RADAR_TRENTINO_swLong;
                     zoomLevel = "7";
                     break;
                 case UserSettings.TipoVisualizzazione.CentroItalia:
-                    neLat = "43.120341964552047"; neLong = "11.724218749999981";
-                    swLat = "40.9771503547007"; swLong = "14.648828125000012";
+                    neLat = AppSettings.RADAR_CENTRO_neLat; neLong = AppSettings.RADAR_CENTRO_neLong;
+                    swLat = AppSettings.RADAR_CENTRO_swLat; swLong = AppSettings.RADAR_CENTRO_swLong;
                     zoomLevel = "7";
                     break;
                 case UserSettings.TipoVisualizzazione.PrevisioniVeneto:
-                    neLat = "46.70720266909206"; neLong = "10.27402343749998";
-                    swLat = "44.72463717520521"; swLong = "13.352441406250012";
+                    neLat = AppSettings.RADAR_VENETO_PREV_neLat; neLong = AppSettings.RADAR_VENETO_PREV_neLong;
+                    swLat = AppSettings.RADAR_VENETO_PREV_swLat; swLong = AppSettings.RADAR_VENETO_PREV_swLong;
                     zoomLevel = "7";
                     break;
                 case UserSettings.TipoVisualizzazione.PrevisioniNordItalia3H:
-                    neLat = "47.614782350820462"; neLong = "7.1429199218749817";
-                    swLat = "42.079216327915731"; swLong = "16.37368286752";
+                    neLat = AppSettings.RADAR_ECHO_3H_neLat; neLong = AppSettings.RADAR_ECHO_3H_neLong;
+                    swLat = AppSettings.RADAR_ECHO_3H_swLat; swLong = AppSettings.RADAR_ECHO_3H_swLong;
                     zoomLevel = "6";
                     break;
                 case UserSettings.TipoVisualizzazione.PrevisioniItalia:
-                    neLat = "49.2779383188848"; neLong = "2.49570312499998";
-                    swLat = "34.1315290734371"; swLong = "22.130517578125";
+                    neLat = AppSettings.RADAR_ITALIA_PREV_neLat; neLong = AppSettings.RADAR_ITALIA_PREV_neLong;
+                    swLat = AppSettings.RADAR_ITALIA_PREV_swLat; swLong = AppSettings.RADAR_ITALIA_PREV_swLong;
                     zoomLevel = "5";
                     break;
                 case UserSettings.TipoVisualizzazione.PrevisioniNordItalia:
-                    neLat = "47.923082765864"; neLong = "5.9399225604175587";
-                    swLat = "42.6595649178811"; swLong = "14.440087890625";
+                    neLat = AppSettings.RADAR_ITALIA_NORD_PREV_neLat; neLong = AppSettings.RADAR_ITALIA_NORD_PREV_neLong;
+                    swLat = AppSettings.RADAR_ITALIA_NORD_PREV_swLat; swLong = AppSettings.RADAR_ITALIA_NORD_PREV_swLong;
                     zoomLevel = "6";
                     break;
                 case UserSettings.TipoVisualizzazione.PrevisioniNeveNordItalia:
-                    neLat = "47.90104579472311"; neLong = "5.939770304525305";
-                    swLat = "42.718112025925315"; swLong = "14.453820800781303";
+                    neLat = AppSettings.RADAR_NORD_ITALIA_NEVE_PREV_neLat; neLong = AppSettings.RADAR_NORD_ITALIA_NEVE_PREV_neLong;
+                    swLat = AppSettings.RADAR_NORD_ITALIA_NEVE_PREV_swLat; swLong = AppSettings.RADAR_NORD_ITALIA_NEVE_PREV_swLong;
                     zoomLevel = "6";
                     break;
                 case UserSettings.TipoVisualizzazione.PrevisioniNeveCentroItalia:
-                    neLat = "45.10775441004249"; neLong = "9.23032226562498";
-                    swLat = "40.54026017612812"; swLong = "15.714501953125012";
+                    neLat = AppSettings.RADAR_CENTRO_ITALIA_NEVE_PREV_neLat; neLong = AppSettings.RADAR_CENTRO_ITALIA_NEVE_PREV_neLong;
+                    swLat = AppSettings.RADAR_CENTRO_ITALIA_NEVE_PREV_swLat; swLong = AppSettings.RADAR_CENTRO_ITALIA_NEVE_PREV_swLong;
                     zoomLevel = "7";
                     break;
             }
@@ -554,19 +554,19 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 
                 if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniItalia.ToString())
                 {
-                    imgPrevisioniUrl = string.Format("http://www.meteonetwork.it/models/malawi/wrf/output/cmcc/wrf_italia_prec3h.{0}.png", hhmm);
+                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_ITALIA_SERVER_FOR_DOWNLOAD, hhmm);
                 }
                 else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia.ToString())
                 {
-                    imgPrevisioniUrl = string.Format("http://www.meteonetwork.it/models/malawi/wrf/output/cmcc/wrf_nord_prec3h.{0}.png", hhmm);
+                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_NORD_ITALIA_SERVER_FOR_DOWNLOAD, hhmm);
                 }
                 else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveNordItalia.ToString())
                 {
-                    imgPrevisioniUrl = string.Format("http://www.meteonetwork.it/models/malawi/wrf/output/cmcc/wrf_nord_snow3h.{0}.png", hhmm);
+                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_NORD_ITALIA_NEVE_SERVER_FOR_DOWNLOAD, hhmm);
                 }
                 else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveCentroItalia.ToString())
                 {
-                    imgPrevisioniUrl = string.Format("http://www.meteonetwork.it/models/malawi/wrf/output/cmcc/wrf_centro_snow3h.{0}.png", hhmm);
+                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_CENTRO_ITALIA_NEVE_SERVER_FOR_DOWNLOAD, hhmm);
                 }
 
                 if (_sceltaSoloImmagini)
@@ -580,7 +580,7 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 
                 _contatoreIndiceFile++;
 
-                if (_contatoreIndiceFile >= 24)
+                if (_contatoreIndiceFile >= AppSettings.NUM_FILE_PREVISIONI)
                 {
                     _contatoreIndiceFile = 0;
                 }
@@ -714,7 +714,7 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 
         private bool startShowDisplayImagesPrevisioni()
         {
-            _numFileDisponibili = 24;
+            _numFileDisponibili = AppSettings.NUM_FILE_PREVISIONI;
             _contatoreIndiceFile = 0;
 
             return true;
