@@ -14,19 +14,19 @@ namespace Selvovia.MeteoRadar.Mobile
         public const int TIMER_INTERVAL_SLIDE_SHOW_LENTISSIMO = 30000;
 
         // radar previsioni precipitazioni
-        public const String SUFFIX_IMMAGINI_RADAR_PREV_NORD_ITALIA_3H = "PREV_3H_";
+        public const String PREFIX_IMMAGINI_RADAR_PREV_NORD_ITALIA_3H = "PREV_3H_";
         public const String PREFIX_GIF_RADAR_PREV_NORD_ITALIA_3H = "PREV_3H_GIF_";
-        public const String SUFFIX_IMMAGINI_RADAR_PREV_VENETO = "PREV_GRAF_VENETO_";
+        public const String PREFIX_IMMAGINI_RADAR_PREV_VENETO = "PREV_GRAF_VENETO_";
         public const String PREFIX_GIF_RADAR_PREV_VENETO = "PREV_GRAF_VENETO_GIF_";
 
-        public const String SUFFIX_IMMAGINI_RADAR_VENETO_128 = "T128_";
-        public const String SUFFIX_IMMAGINI_RADAR_VENETO_250 = "T256_";
-        public const String SUFFIX_IMMAGINI_RADAR_FRIULI_128 = "C128_";
-        public const String SUFFIX_IMMAGINI_RADAR_FRIULI_250 = "C256_";
-        public const String SUFFIX_IMMAGINI_RADAR_ITALIA = "ITALIA_";
-        public const String SUFFIX_IMMAGINI_RADAR_TRENTINO = "TRENTINO_";
-        public const String SUFFIX_IMMAGINI_RADAR_NORDOVEST_ITALIA = "NORDOVEST_";
-        public const String SUFFIX_IMMAGINI_RADAR_CENTRO = "CENTRO_";
+        public const String PREFIX_IMMAGINI_RADAR_VENETO_128 = "T128_";
+        public const String PREFIX_IMMAGINI_RADAR_VENETO_250 = "T256_";
+        public const String PREFIX_IMMAGINI_RADAR_FRIULI_128 = "C128_";
+        public const String PREFIX_IMMAGINI_RADAR_FRIULI_250 = "C256_";
+        public const String PREFIX_IMMAGINI_RADAR_ITALIA = "ITALIA_";
+        public const String PREFIX_IMMAGINI_RADAR_TRENTINO = "TRENTINO_";
+        public const String PREFIX_IMMAGINI_RADAR_NORDOVEST_ITALIA = "NORDOVEST_";
+        public const String PREFIX_IMMAGINI_RADAR_CENTRO = "CENTRO_";
 
         public const String PREFIX_IMMAGINI_RADAR_VENETO_128_FULMINI = "FULMINI_T128_";
         public const String PREFIX_IMMAGINI_RADAR_VENETO_250_FULMINI = "FULMINI_T256_";

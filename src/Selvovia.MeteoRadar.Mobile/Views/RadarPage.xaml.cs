@@ -26,7 +26,7 @@ namespace Selvovia.MeteoRadar.Mobile.Views
         CancellationTokenSource tokenSource = new CancellationTokenSource();
         private FactoryItems _radarSelezionato;
         private string _regioneSceltaString = string.Empty;
-        private string _suffixImmaginiRadarScelto = string.Empty;
+        private string _prefixImmaginiRadarScelto = string.Empty;
         private string _prefixGifRadarScelto = string.Empty;
 
         private int _slideInterval;
@@ -136,12 +136,12 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_VENETO_128_FULMINI;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_VENETO_128_FULMINI;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_VENETO_128_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_VENETO_128;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_VENETO_128;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_VENETO_128;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Veneto128;
@@ -150,12 +150,12 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_VENETO_250_FULMINI;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_VENETO_250_FULMINI;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_VENETO_250_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_VENETO_250;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_VENETO_250;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_VENETO_250;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Veneto256;
@@ -164,12 +164,12 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_FRIULI_128_FULMINI;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_FRIULI_128_FULMINI;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_FRIULI_128_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_FRIULI_128;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_FRIULI_128;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_FRIULI_128;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Friuli128;
@@ -178,12 +178,12 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_FRIULI_250_FULMINI;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_FRIULI_250_FULMINI;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_FRIULI_250_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_FRIULI_250;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_FRIULI_250;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_FRIULI_250;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Friuli250;
@@ -192,12 +192,12 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_ITALIA_FULMINI;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_ITALIA_FULMINI;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_ITALIA_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_ITALIA;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_ITALIA;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_ITALIA;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Italia;
@@ -206,12 +206,12 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_NORDOVEST_ITALIA_FULMINI;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_NORDOVEST_ITALIA_FULMINI;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_NORDOVEST_ITALIA_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_NORDOVEST_ITALIA;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_NORDOVEST_ITALIA;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_NORDOVEST;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.NordOvestItalia;
@@ -220,12 +220,12 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_TRENTINO_FULMINI;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_TRENTINO_FULMINI;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_TRENTINO_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_TRENTINO;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_TRENTINO;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_TRENTINO;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.Trentino;
@@ -234,25 +234,25 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (_seVisualizzaFulmini)
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_CENTRO_FULMINI;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_CENTRO_FULMINI;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_CENTRO_FULMINI;
                 }
                 else
                 {
-                    _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_CENTRO;
+                    _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_CENTRO;
                     _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_CENTRO;
                 }
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.CentroItalia;
             }
             else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia3H.ToString())
             {
-                _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_PREV_NORD_ITALIA_3H;
+                _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_PREV_NORD_ITALIA_3H;
                 _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_PREV_NORD_ITALIA_3H;
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.PrevisioniNordItalia3H;
             }
             else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniVeneto.ToString())
             {
-                _suffixImmaginiRadarScelto = AppSettings.SUFFIX_IMMAGINI_RADAR_PREV_VENETO;
+                _prefixImmaginiRadarScelto = AppSettings.PREFIX_IMMAGINI_RADAR_PREV_VENETO;
                 _prefixGifRadarScelto = AppSettings.PREFIX_GIF_RADAR_PREV_VENETO;
                 _regioneSceltaEnum = UserSettings.TipoVisualizzazione.PrevisioniVeneto;
             }
@@ -484,7 +484,7 @@ namespace Selvovia.MeteoRadar.Mobile.Views
                 var hhmm = DateTime.Now.ToString("yyyyMMdd");
 
                 string counterString = _contatoreIndiceFile.ToString("0000");
-                string fileNameOrigine = _suffixImmaginiRadarScelto + counterString + ".jpg";
+                string fileNameOrigine = _prefixImmaginiRadarScelto + counterString + ".jpg";
                 string fullFileNameOrigine = "http://radar-images.example/radarimages/" + hhmm + "/" + fileNameOrigine;
                 string baseDirectory = _viewModel.CallGetBaseDirectory();
                 string relativePathWithFileName = Path.Combine(hhmm, fileNameOrigine);
@@ -724,11 +724,11 @@ namespace Selvovia.MeteoRadar.Mobile.Views
         {
             var hhmm = DateTime.Now.ToString("yyyyMMdd");
 
-            var txtfileHhmmPath = _suffixImmaginiRadarScelto;
+            var txtfileHhmmPath = _prefixImmaginiRadarScelto;
 
             if (_seVisualizzaFulmini)
             {
-                txtfileHhmmPath = _suffixImmaginiRadarScelto.Substring("FULMINI_".Length); //Taglio il Prefix di Ricerca Fulmini come ad esempio 'FULMINI_'
+                txtfileHhmmPath = _prefixImmaginiRadarScelto.Substring("FULMINI_".Length); //Taglio il Prefix di Ricerca Fulmini come ad esempio 'FULMINI_'
             }
 
             var txtfileUrl = "http://radar-images.example/radarimages/" + hhmm + "/" + txtfileHhmmPath + ".txt";
