@@ -462,11 +462,11 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 
             Device.OnPlatform(Android: () =>
                     {
-                        Android_InjectHtmlOrJsOnWebView_WithBaseUrl(wvMaps, "javascript:refreshOverlayImage('" + fileName + "'," + neLat + " , " + neLong + " , " + swLat + " , " + swLong.ToString() + " , " + flagSeZoom + " , " + zoomLevel + ")");
+                        Android_InjectHtmlOrJsOnWebView_WithBaseUrl(wvMaps, "javascript:refreshOverlayImage('" + fileName + "'," + neLat + " , " + neLong + " , " + swLat + " , " + swLong + " , " + flagSeZoom + " , " + zoomLevel + ")");
                         return;
                     }, iOS: () =>
                     {
-                        iOS_ExecJsOnWebView(wvMaps, "javascript:refreshOverlayImage('" + fileName + "'," + neLat + " , " + neLong + " , " + swLat + " , " + swLong.ToString() + " , " + flagSeZoom + " , " + zoomLevel + ")");
+                        iOS_ExecJsOnWebView(wvMaps, "javascript:refreshOverlayImage('" + fileName + "'," + neLat + " , " + neLong + " , " + swLat + " , " + swLong + " , " + flagSeZoom + " , " + zoomLevel + ")");
                         return;
                     }
                     , WinPhone: () => { return; }
@@ -481,13 +481,13 @@ namespace Selvovia.MeteoRadar.Mobile.Views
         {
             try
             {
-                var hhmm = DateTime.Now.ToString("yyyyMMdd");
+                var cartellaGiorno = DateTime.Now.ToString("yyyyMMdd");
 
                 string counterString = _contatoreIndiceFile.ToString("0000");
                 string fileNameOrigine = _prefixImmaginiRadarScelto + counterString + ".jpg";
-                string fullFileNameOrigine = "http://radar-images.example/radarimages/" + hhmm + "/" + fileNameOrigine;
+                string fullFileNameOrigine = "http://radar-images.example/radarimages/" + cartellaGiorno + "/" + fileNameOrigine;
                 string baseDirectory = _viewModel.CallGetBaseDirectory();
-                string relativePathWithFileName = Path.Combine(hhmm, fileNameOrigine);
+                string relativePathWithFileName = Path.Combine(cartellaGiorno, fileNameOrigine);
 
                 await _viewModel.CallCreateDirectoryIfNotExists(relativePathWithFileName);
                 if (!await _viewModel.CallFileExists(relativePathWithFileName))
@@ -548,25 +548,25 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             try
             {
                 //Prossimo frame della sequenza, da visualizzare
-                string hhmm = (_contatoreIndiceFile + 1).ToString("000000");
+                string numeroFrame = (_contatoreIndiceFile + 1).ToString("000000");
 
                 string imgPrevisioniUrl = string.Empty;
 
                 if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniItalia.ToString())
                 {
-                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_ITALIA_SERVER_FOR_DOWNLOAD, hhmm);
+                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_ITALIA_SERVER_FOR_DOWNLOAD, numeroFrame);
                 }
                 else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNordItalia.ToString())
                 {
-                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_NORD_ITALIA_SERVER_FOR_DOWNLOAD, hhmm);
+                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_NORD_ITALIA_SERVER_FOR_DOWNLOAD, numeroFrame);
                 }
                 else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveNordItalia.ToString())
                 {
-                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_NORD_ITALIA_NEVE_SERVER_FOR_DOWNLOAD, hhmm);
+                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_NORD_ITALIA_NEVE_SERVER_FOR_DOWNLOAD, numeroFrame);
                 }
                 else if (_regioneSceltaString == UserSettings.TipoVisualizzazione.PrevisioniNeveCentroItalia.ToString())
                 {
-                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_CENTRO_ITALIA_NEVE_SERVER_FOR_DOWNLOAD, hhmm);
+                    imgPrevisioniUrl = string.Format(AppSettings.URL_PREVISIONI_CENTRO_ITALIA_NEVE_SERVER_FOR_DOWNLOAD, numeroFrame);
                 }
 
                 if (_sceltaSoloImmagini)
@@ -722,18 +722,18 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 
         private async Task<int> getNumFileImmagini()
         {
-            var hhmm = DateTime.Now.ToString("yyyyMMdd");
+            var cartellaGiorno = DateTime.Now.ToString("yyyyMMdd");
 
-            var txtfileHhmmPath = _prefixImmaginiRadarScelto;
+            var txtfilePrefix = _prefixImmaginiRadarScelto;
 
             if (_seVisualizzaFulmini)
             {
-                txtfileHhmmPath = _prefixImmaginiRadarScelto.Substring("FULMINI_".Length); //Taglio il Prefix di Ricerca Fulmini come ad esempio 'FULMINI_'
+                txtfilePrefix = _prefixImmaginiRadarScelto.Substring("FULMINI_".Length); //Taglio il Prefix di Ricerca Fulmini come ad esempio 'FULMINI_'
             }
 
-            var txtfileUrl = "http://radar-images.example/radarimages/" + hhmm + "/" + txtfileHhmmPath + ".txt";
+            var txtfileUrl = "http://radar-images.example/radarimages/" + cartellaGiorno + "/" + txtfilePrefix + ".txt";
 
-            var relativePathWithFileName = Path.Combine(hhmm, txtfileHhmmPath + ".txt");
+            var relativePathWithFileName = Path.Combine(cartellaGiorno, txtfilePrefix + ".txt");
 
             int counter = 0;
 
@@ -813,7 +813,7 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 
             foreach (Image img in stackThumbnails.Children)
             {
-                ((Image)img).Opacity = 0.5;
+                img.Opacity = 0.5;
             }
 
             var thumbnail = new Image
@@ -856,7 +856,7 @@ namespace Selvovia.MeteoRadar.Mobile.Views
             {
                 if (thumbnailClicked.ClassId != img.ClassId) //Seleziono solo l'immagine Thumbnail cliccata, e lascio più 'opaca' le altre Thumbnails
                 {
-                    ((Image)stackThumbnails.Children[stackThumbnails.Children.IndexOf(img)]).Opacity = 0.5;
+                    img.Opacity = 0.5;
                 }
             }
 
@@ -909,10 +909,10 @@ namespace Selvovia.MeteoRadar.Mobile.Views
                 _viewModel.IsDownloading = true;
                 _viewModel.LoadingMessage = "Caricamento...Attendere prego";
 
-                var hhmm = DateTime.Now.ToString("yyyyMMdd");
+                var cartellaGiorno = DateTime.Now.ToString("yyyyMMdd");
                 string countString = (_numFileDisponibili - 1).ToString("0000");
                 string fileNameGif = _prefixGifRadarScelto + countString + ".gif";
-                string gifDownloadUrl = "http://radar-images.example/radarimages/" + hhmm + "/" + fileNameGif;
+                string gifDownloadUrl = "http://radar-images.example/radarimages/" + cartellaGiorno + "/" + fileNameGif;
 
                 var client = new HttpClient();
 
