@@ -21,7 +21,7 @@ namespace Selvovia.MeteoRadar.Mobile.Droid
             };
             DbManager.Parameters dbManagerParameters = new DbManager.Parameters
             {
-                DbFileName = "database.db3",
+                DbFileName = AppConstants.DB_FILE_NAME,
                 DbFullDirectoryPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal)
             };
             AppInfo appInfoAndroid = new AppInfo

@@ -21,7 +21,6 @@ namespace Selvovia.MeteoRadar.Mobile.Droid
             {
                 Directory.CreateDirectory(directoryPath);
             }
-            string[] logFiles = Directory.GetFiles(directoryPath);
 
             var config = new NLog.Config.LoggingConfiguration();
             try

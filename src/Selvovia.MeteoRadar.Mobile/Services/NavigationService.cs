@@ -23,7 +23,7 @@ namespace Selvovia.MeteoRadar.Mobile.Services
                 _richiediVisualizzazionePaginaNelDetailEvent -= value;
             }
         }
-        public System.Action<AppPageEnum> _richiediVisualizzazionePaginaNelDetailEvent;
+        private System.Action<AppPageEnum> _richiediVisualizzazionePaginaNelDetailEvent;
 
         private void notifyRichiediVisualizzazionePaginaNelDetail(AppPageEnum menuItem)
         {

@@ -108,8 +108,7 @@ namespace Selvovia.MeteoRadar.Mobile.ViewModels
             // Se non ho nessun dato costruisco tutto il database
             if (result.Count() == 0)
             {
-                List<FactoryItems> radarAndPrevisioni = new List<FactoryItems>();
-                radarAndPrevisioni = RadarFactory.GetRadar().Concat(PrevisioniFactory.GetRadarPrevisioni()).ToList();
+                List<FactoryItems> radarAndPrevisioni = RadarFactory.GetRadar().Concat(PrevisioniFactory.GetRadarPrevisioni()).ToList();
                 await this._radarRepository.AddRange(radarAndPrevisioni);
 
                 result = await this._radarRepository.All();

@@ -47,7 +47,6 @@ namespace Selvovia.MeteoRadar.Mobile.ViewModels
             if (!ServiceLocator.IsLocationProviderSet)
                 return new T();
 
-            string guid = Guid.NewGuid().ToString();
             try
             {
                 return ServiceLocator.Current.GetInstance<T>();

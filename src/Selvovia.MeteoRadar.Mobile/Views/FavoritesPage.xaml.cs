@@ -15,7 +15,7 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 	{
 		private static ILogger logger =
 			DependencyService.Get<ILogManager>()
-				.GetLog("C:\\A\\Git\\Selvovia\\Selvovia.MeteoRadar\\Selvovia.MeteoRadar.Mobile\\Selvovia.MeteoRadar.Mobile\\Views\\FavoritesPage.xaml.cs");
+				.GetLog();
 
 		private static IDeviceInfo _deviceInfo =
 			  SimpleIoc.Default.GetInstance<IDeviceInfo>();
@@ -80,15 +80,15 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 
 		async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
 		{
-			var _image = (Image)sender;
-			int _id = -1;
+			var image = (Image)sender;
+			int id = -1;
 
-			Int32.TryParse(_image.ClassId, out _id);
+			Int32.TryParse(image.ClassId, out id);
 
-			if (_id >= 0)
+			if (id >= 0)
 			{
 				// Update nel DB, del flag sul preferito, sulla vecchia riga
-				await _viewModel.UpdateRadarRecord(_id);
+				await _viewModel.UpdateRadarRecord(id);
 			}
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Selvovia.MeteoRadar.Mobile.Models;
 using Selvovia.MeteoRadar.Mobile.Services;
+using Selvovia.MeteoRadar.Mobile.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -13,12 +14,12 @@ namespace Selvovia.MeteoRadar.Mobile.Views
         private static readonly ILogger logger = DependencyService.Get<ILogManager>().GetLog();
         private static readonly IDeviceInfo _deviceInfo = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<IDeviceInfo>();
 
-        private Selvovia.MeteoRadar.Mobile.ViewModels.RadarSelectViewModel _viewModel;
+        private RadarSelectViewModel _viewModel;
 		private bool _isAndroidSeven;
 
-        public RadarSelectPage(Selvovia.MeteoRadar.Mobile.Models.FactoryItems.ItemTypeEnum itemType, RadarFactory.RadarZoneEnum radarZone = RadarFactory.RadarZoneEnum.None)
+        public RadarSelectPage(FactoryItems.ItemTypeEnum itemType, RadarFactory.RadarZoneEnum radarZone = RadarFactory.RadarZoneEnum.None)
         {            
-            _viewModel = App.ViewModelLocator.GetViewModel<Selvovia.MeteoRadar.Mobile.ViewModels.RadarSelectViewModel>();
+            _viewModel = App.ViewModelLocator.GetViewModel<RadarSelectViewModel>();
             _viewModel.ItemType = itemType;
             _viewModel.RadarZone = radarZone;
 
@@ -97,10 +98,10 @@ namespace Selvovia.MeteoRadar.Mobile.Views
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             var icoImage = (Image)sender;
-            int items;
-            Int32.TryParse(icoImage.ClassId, out items);
-            if (items >= 0) 
-                await _viewModel.UpdateRadarRecord(items);
+            int id;
+            Int32.TryParse(icoImage.ClassId, out id);
+            if (id >= 0) 
+                await _viewModel.UpdateRadarRecord(id);
         }
     }
 }
