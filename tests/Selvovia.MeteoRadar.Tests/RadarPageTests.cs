@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Selvovia.MeteoRadar.Tests
 {
-    /// <summary>Jobs 7 to 11: the radar page against the radar server stand-in.</summary>
+    /// <summary>The radar page against the radar server stand-in: images, forecasts, share, locate me, pro-only controls.</summary>
     public class RadarPageTests
     {
         private static void serveRadar(string prefix, int count)

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Selvovia.MeteoRadar.Tests
 {
-    /// <summary>The rules and error paths that the jobs rest on: repository, view models, menu badges, log names.</summary>
+    /// <summary>The rules and error paths that the pages rest on: repository, view models, menu badges, log names.</summary>
     public class RulesTests
     {
         private static RadarRepository newRepository() => new RadarRepository(new DbManager(new DbManager.Parameters

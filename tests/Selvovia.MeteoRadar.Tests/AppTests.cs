@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Selvovia.MeteoRadar.Tests
 {
-    /// <summary>Jobs 1 to 6, 12 and 13: the app started on the device stand-in and used by tapping.</summary>
-    public class AppJobsTests
+    /// <summary>The app started on the device stand-in and used by tapping: start, menu, lists, favourites, info page, log.</summary>
+    public class AppTests
     {
         [Fact]
         public void Start_ShowsFavorites_AndOpensTheMenu_WhenThereAreNoFavourites()
