@@ -35,11 +35,11 @@ namespace Selvovia.MeteoRadar.Mobile.Views
 
         void Button_Clicked_1(object sender, System.EventArgs e)
         {
-            string uwpURI = "https://play.google.com/store/apps/details?id=Selvovia.Radar";
+            string playStoreURI = "https://play.google.com/store/apps/details?id=Selvovia.Radar";
             Device.OpenUri(new Uri(Device.OnPlatform(
             iOS: "itms-apps://itunes.apple.com/us/app/selvovia-meteo-radar-lite/id1292672597?l=it&ls=1&mt=8",
-            Android: uwpURI,
-            WinPhone: uwpURI))
+            Android: playStoreURI,
+            WinPhone: playStoreURI))
             );
         }
     }
